@@ -16,7 +16,7 @@ public abstract class DatabaseTest : IDisposable
 
     protected DatabaseTest() => QBSync.Properties.Settings.Default["QBSyncConnectionString"] = "Data Source=" + DbFile;
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         File.Delete(DbFile);
         File.Delete(Path.ChangeExtension(DbFile, ".log"));
