@@ -9,6 +9,9 @@ using BradavoService;
 using QBSync.Data;
 using QBSync.Data.dsQBSyncTableAdapters;
 
+// The tests share the program's static state (settings, Common.Settings, the QuickBooks session).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QBSync.Tests;
 
 /// <summary>

@@ -1,49 +1,19 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Web.Services.Protocols;
-using BradavoService;
 using QBSync.WebService;
 using Xunit;
 
 namespace QBSync.Tests;
 
 /// <summary>The program's service client (BradavoCustom) against the service stand-in, on a copy of its sample data.</summary>
-public class WebServiceTests : IDisposable
+public class WebServiceTests : SyncEnvironment
 {
-    const string Key = "SAMPLE-KEY-1234";
     static readonly DateTime Since = new DateTime(2026, 1, 1);
 
-    readonly string dataFile = Path.GetTempFileName();
-    readonly BradavoServer server;
     readonly BradavoCustom client;
 
-    public WebServiceTests()
-    {
-        File.Copy(SampleData(), dataFile, true);
-
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        string url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/qb/bradavo_qb_webservice_v2.php";
-        port.Stop();
-
-        server = new BradavoServer(url, dataFile);
-        server.Start();
-        QBSync.Properties.Settings.Default["QBSync_WebService_BradavoData"] = url;
-        client = new BradavoCustom();
-    }
-
-    static string SampleData([CallerFilePath] string sourceFile = "")
-        => Path.Combine(Path.GetDirectoryName(sourceFile), "../../stubs/BradavoService/SampleData.xml");
-
-    public void Dispose()
-    {
-        server.Stop();
-        File.Delete(dataFile);
-    }
+    public WebServiceTests() => client = new BradavoCustom();
 
     [Fact]
     public void CustomersAreReadInPagesUntilAnEmptyPage()

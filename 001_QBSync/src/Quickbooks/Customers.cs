@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Xml;
 using QBSync.WebService;
 using System.ComponentModel;
-using Interop.QBXMLRP2;
 
 namespace QBSync.QuickBooks
 {

@@ -410,7 +410,7 @@ namespace QBSync.QuickBooks
                                 // sides.
                                 if (pSales[0].fin_status == "VOIDED")
                                 {
-                                    QBTransaction.VoidTxn("SalesReceipt", txnID, pSales[0].masjid_id, bgWorker, log);
+                                    QBTransaction.VoidTxn("SalesReceipt", txnID, pSales[0].transaction_master_id, bgWorker, log);
 
                                     log.StatusDesc = "Sales Receipt Added and Voided";
                                     log.SyncDetail += Environment.NewLine + "Sales Receipt added and Voided Successfully";
