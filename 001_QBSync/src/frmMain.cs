@@ -8,7 +8,6 @@ using QBSync.Data;
 using QBSync.QuickBooks;
 using QBSync;
 using QBSync.WebService;
-using AeroWizard;
 
 namespace QBSync
 {
