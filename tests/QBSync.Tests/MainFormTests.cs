@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using QBSync.Data;
@@ -15,28 +14,17 @@ public class MainFormTests : SyncEnvironment
 {
     readonly frmMain form = new frmMain();
 
-    T Field<T>(string name) => (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-
-    object Call(string method, params object[] args) => typeof(frmMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
-
     /// <summary>Starts a sync the way the timer does and pumps messages until the worker has completed.</summary>
     string RunSync()
     {
-        Call("timer_Tick", null, EventArgs.Empty);
+        Call(form, "timer_Tick", null, EventArgs.Empty);
         DateTime until = DateTime.Now.AddMinutes(5);
-        while (!Field<Button>("btnSynchronizeNow").Enabled && DateTime.Now < until)
+        while (!Field<Button>(form, "btnSynchronizeNow").Enabled && DateTime.Now < until)
         {
             Application.DoEvents();
             Thread.Sleep(10);
         }
-        return Field<TextBox>("txtStatus").Text;
-    }
-
-    static dsQBSync.TransactionLogDataTable TransactionLog()
-    {
-        var ds = new dsQBSync();
-        new TransactionLogTableAdapter().Fill(ds.TransactionLog);
-        return ds.TransactionLog;
+        return Field<TextBox>(form, "txtStatus").Text;
     }
 
     public override void Dispose()
@@ -49,7 +37,7 @@ public class MainFormTests : SyncEnvironment
     public void SyncPostsEverySectionIntoQuickBooksAndWritesTheIdsBack()
     {
         form.Show();
-        Field<CheckBox>("chkPendingSalesReceipt").Checked = true;
+        Field<CheckBox>(form, "chkPendingSalesReceipt").Checked = true;
 
         string status = RunSync();
 
@@ -66,7 +54,7 @@ public class MainFormTests : SyncEnvironment
         Assert.All(Service("Sale").Where(s => (string)s.Element("transaction_master_id") != "104"), s => Assert.NotEmpty((string)s.Element("qb_txn_id")));
         Assert.NotEmpty(Service("Account"));
         Assert.Contains(TransactionLog().Rows.Cast<System.Data.DataRow>(), r => (string)r["TxnType"] == "Deposit" && (int)r["StatusCode"] == 100);
-        Assert.NotEmpty(Field<Label>("lblLastSync").Text);
+        Assert.NotEmpty(Field<Label>(form, "lblLastSync").Text);
     }
 
     [Fact]
@@ -93,15 +81,15 @@ public class MainFormTests : SyncEnvironment
         form.Show();
 
         var noKey = new DoWorkEventArgs(null);
-        Call("Sync", noKey);
+        Call(form, "Sync", noKey);
         Assert.True(noKey.Cancel);
-        Assert.Contains("Customer QB Key is not defined in settings", Field<TextBox>("txtStatus").Text);
+        Assert.Contains("Customer QB Key is not defined in settings", Field<TextBox>(form, "txtStatus").Text);
         Assert.Empty(Company("CustomerRet"));
 
         Common.Settings.MasjidKey = Key;
-        Call("btnCancel_Click", null, EventArgs.Empty);
+        Call(form, "btnCancel_Click", null, EventArgs.Empty);
         var cancelled = new DoWorkEventArgs(null);
-        Call("Sync", cancelled);
+        Call(form, "Sync", cancelled);
         Assert.True(cancelled.Cancel);
         Assert.Single(Company("CustomerRet"));
     }
@@ -120,13 +108,13 @@ public class MainFormTests : SyncEnvironment
     public void TheTimerToggleIsSaved()
     {
         form.Show();
-        Field<Button>("btnStopPlayTimer").PerformClick();
+        Field<Button>(form, "btnStopPlayTimer").PerformClick();
 
         var ds = new dsQBSync();
         new SettingsTableAdapter().Fill(ds.Settings);
         Assert.True(ds.Settings[0].SyncTimer);
 
-        Field<Button>("btnStopPlayTimer").PerformClick();
+        Field<Button>(form, "btnStopPlayTimer").PerformClick();
         ds = new dsQBSync();
         new SettingsTableAdapter().Fill(ds.Settings);
         Assert.False(ds.Settings[0].SyncTimer);

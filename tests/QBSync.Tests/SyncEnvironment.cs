@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using BradavoService;
@@ -57,6 +58,19 @@ public abstract class SyncEnvironment : DatabaseTest
 
     /// <summary>The records of one kind in the service's data file, e.g. "Customer".</summary>
     protected XElement[] Service(string record) => XDocument.Load(DataFile).Descendants(record).ToArray();
+
+    /// <summary>A control or other private field of a form.</summary>
+    protected static T Field<T>(object form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+    /// <summary>Runs a form's private handler, as its control's event would.</summary>
+    protected static object Call(object form, string method, params object[] args) => form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+
+    protected static dsQBSync.TransactionLogDataTable TransactionLog()
+    {
+        var ds = new dsQBSync();
+        new TransactionLogTableAdapter().Fill(ds.TransactionLog);
+        return ds.TransactionLog;
+    }
 
     public override void Dispose()
     {
