@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds the solution and runs every test project under Mono (QBSync's under Xvfb, as it creates forms).
-set -u
+set -u -o pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 dotnet build QBSync.sln -nologo -v q || exit 1
