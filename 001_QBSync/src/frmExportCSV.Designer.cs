@@ -112,7 +112,7 @@ namespace QBSync
             this.Name = "frmExportCSV";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Export existing data from QuickBooks";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmExportCSV_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(Program.ReleaseOwnedForms);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -148,7 +148,7 @@ namespace QBSync
             this.Name = "frmSettings";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Default Settings";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmSettings_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(Program.ReleaseOwnedForms);
             ((System.ComponentModel.ISupportInitialize)(this.numSyncTimeInterval)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -44,20 +44,5 @@ namespace QBSync
                 MessageBox.Show(ex.Message, Common.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
-
-        /// <summary>
-        /// Mono keeps each closed message box as an owned form of the form that showed it; releasing
-        /// them here stops their finalizers from laying out this undisposed form at exit, after its
-        /// fonts are gone.
-        /// </summary>
-        /// <param name="sender">Sender Object</param>
-        /// <param name="e">Event</param>
-        private void frmSettings_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            foreach (Form ownedForm in this.OwnedForms)
-            {
-                ownedForm.Owner = null;
-            }
-        }
     }
 }

@@ -119,7 +119,7 @@ namespace QBSync
             this.Name = "frmSetupWizard";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "QuickBooks Setup Wizard";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmSetupWizard_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(Program.ReleaseOwnedForms);
             this.ResumeLayout(false);
             this.PerformLayout();
 
