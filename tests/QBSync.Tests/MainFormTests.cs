@@ -44,6 +44,8 @@ public class MainFormTests : SyncEnvironment
         Assert.Contains("Syncing Start", status);
         Assert.Contains("Account mapping is not defined", status);
         Assert.DoesNotContain("Error:", status);
+        Assert.Matches(@"Importing Sales Receipt.*\n[^*]*\n2 record\(s\) synced successfully", status);
+        Assert.Matches(@"Importing Bills.*\n[^*]*\n3 record\(s\) synced successfully", status);
         Assert.Equal(new[] { "Ahmed Ali", "Sara Hussain", "Fatima Khan", "City Office Supply" }, Company("CustomerRet").Select(c => (string)c.Element("Name")));
         Assert.Equal(new[] { "City Office Supply 11", "Metro Utilities" }, Company("VendorRet").Select(c => (string)c.Element("Name")));
         Assert.Equal(new[] { 3, 1, 2, 1, 1, 1 }, new[] { "SalesReceiptRet", "JournalEntryRet", "DepositRet", "BillRet", "CheckRet", "ItemReceiptRet" }.Select(k => Company(k).Length));
@@ -65,8 +67,10 @@ public class MainFormTests : SyncEnvironment
         string[] firstIds = Company("SalesReceiptRet").Concat(Company("JournalEntryRet")).Select(t => (string)t.Element("TxnID")).ToArray();
         int logged = TransactionLog().Rows.Count;
 
-        RunSync();
+        string status = RunSync();
 
+        Assert.Matches(@"Importing Sales Receipt.*\n[^*]*\n2 record\(s\) synced successfully", status);
+        Assert.Matches(@"Importing Bills.*\n[^*]*\n3 record\(s\) synced successfully", status);
         Assert.Equal(firstIds, Company("SalesReceiptRet").Concat(Company("JournalEntryRet")).Select(t => (string)t.Element("TxnID")));
         var secondRun = TransactionLog().Rows.Cast<System.Data.DataRow>().Take(TransactionLog().Rows.Count - logged).ToArray();
         Assert.Contains(secondRun, r => (string)r["TxnType"] == "Journal Entry" && (bool)r["IsEdit"] && (int)r["StatusCode"] == 100);

@@ -352,6 +352,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = QBTxnID;
                                 log.IsEdit = false;
                                 log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
+                                blnSuccess = true;
                                 return blnSuccess;
                             }
                         }
@@ -676,6 +677,7 @@ namespace QBSync.QuickBooks
                                 // QuickBooks record.
                                 log.IsEdit = true;
                                 log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
+                                blnSuccess = true;
                                 return blnSuccess;
                             }
                         }

@@ -442,7 +442,7 @@ namespace QBSync.QuickBooks
                             log.QBId = transSaleID;
                             log.IsEdit = false;
                             log.StatusCode = 100;
-                            // A direct success returns the still-false result variable.
+                            result = true;
                             return result;
                         }
                     }

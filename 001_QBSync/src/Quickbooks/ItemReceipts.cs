@@ -368,9 +368,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = strTxnID;
                                 log.IsEdit = false;
                                 log.StatusCode = 100;
-                                // On this path functionReturnValue is still false, so even a
-                                // recorded success returns false. Callers must read
-                                // log.StatusCode, which is 100 here.
+                                functionReturnValue = true;
                                 return functionReturnValue;
                             }
                         }
@@ -713,8 +711,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = strTxnID;
                                 log.IsEdit = true;
                                 log.StatusCode = 100;
-                                // As in the add path, the success path returns false. Callers must
-                                // check log.StatusCode, which is 100 on success.
+                                functionReturnValue = true;
                                 return functionReturnValue;
                             }
                         }

@@ -190,6 +190,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnID;
                                 log.IsEdit = false;
                                 log.StatusCode = 100;
+                                bRet = true;
                                 break;
                             }
                         }
@@ -379,6 +380,7 @@ namespace QBSync.QuickBooks
                                 // IsEdit tells the log this was an update rather than an add.
                                 log.IsEdit = true;
                                 log.StatusCode = 100;
+                                bRet = true;
                                 break;
                             }
                         }

@@ -315,8 +315,7 @@ namespace QBSync.QuickBooks
                                 // This overwrites the RefNumber captured above with the TxnID, so
                                 // the log keeps the TxnID in both fields.
                                 log.QBRefNumber = txnId;
-                                // flgRet is still false on this path, so a successful add returns
-                                // false even though the log shows StatusCode 100.
+                                flgRet = true;
                                 return flgRet;
                             }
                         }
@@ -599,8 +598,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnId;
                                 log.IsEdit = true;
                                 log.StatusCode = 100;
-                                // Here too flgRet stays false after a successful update, while
-                                // StatusCode is 100 and IsEdit is true.
+                                flgRet = true;
                                 return flgRet;
                             }
                         }

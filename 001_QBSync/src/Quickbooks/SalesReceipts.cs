@@ -428,6 +428,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnID;
                                 log.IsEdit = false;
                                 log.StatusCode = 100;
+                                IsRecordAdded = true;
                                 return IsRecordAdded;
                             }
                         }
@@ -748,6 +749,7 @@ namespace QBSync.QuickBooks
                                 // IsEdit marks this log entry as an update, not an add.
                                 log.IsEdit = true;
                                 log.StatusCode = 100;
+                                IsRecordUpdated = true;
                                 return IsRecordUpdated;
                             }
                         }
