@@ -44,6 +44,7 @@ public class MainFormTests : SyncEnvironment
         Assert.Contains("Syncing Start", status);
         Assert.Contains("Account mapping is not defined", status);
         Assert.DoesNotContain("Error:", status);
+        Assert.Matches(@"Importing Vendor.*\n[^*]*\n2 record\(s\) synced successfully", status);
         Assert.Matches(@"Importing Sales Receipt.*\n[^*]*\n2 record\(s\) synced successfully", status);
         Assert.Matches(@"Importing Bills.*\n[^*]*\n3 record\(s\) synced successfully", status);
         Assert.Equal(new[] { "Ahmed Ali", "Sara Hussain", "Fatima Khan", "City Office Supply" }, Company("CustomerRet").Select(c => (string)c.Element("Name")));

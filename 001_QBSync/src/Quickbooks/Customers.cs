@@ -221,10 +221,8 @@ namespace QBSync.QuickBooks
 
                                     log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
                                     bgWorker.ReportProgress(0, "Customer Name changed to " + newName);
-                                    // The outer call's return value stays false on this path;
-                                    // success is reported only through the log the recursive call
-                                    // fills in.
-                                    if (!QBAddCusomter(pCustomer, postFix, bgWorker, log))
+                                    functionReturnValue = QBAddCusomter(pCustomer, postFix, bgWorker, log);
+                                    if (!functionReturnValue)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Customer");
                                     }

@@ -151,9 +151,10 @@ namespace QBSync.QuickBooks
                                     strNewVendorName = Common.Truncate(strNewVendorName.Trim(), 41);
                                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Name changed to " + strNewVendorName;
                                     bgWorker.ReportProgress(0, "Vendor Name changed to " + strNewVendorName);
-                                    // The retry's result only decides whether the error message is
-                                    // reported. flag in this call is left as it was.
-                                    if (!this.QBAddVendor(pVendor, pVendor.vendor_id.ToString(), bgWorker, log))
+                                    // A single retry with vendor_id as the postfix. Its result
+                                    // becomes this call's result.
+                                    flag = this.QBAddVendor(pVendor, pVendor.vendor_id.ToString(), bgWorker, log);
+                                    if (!flag)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Vendor");
                                     }
