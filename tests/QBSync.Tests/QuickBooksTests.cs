@@ -47,6 +47,13 @@ public class QuickBooksTests : SyncEnvironment
         Assert.Equal("City Office Supply 4", (string)added.Element("Name"));
         Assert.Equal(100, log.StatusCode);
         Assert.Equal((string)added.Element("ListID"), (string)Service("Customer").Single(c => (string)c.Element("fin_customer_id") == "4").Element("qb_list_id"));
+
+        // Found under the numbered name, the customer is updated, and its receipt refers to it.
+        Assert.True(new Customers().QBAddCusomter(customer, "", worker, new MdlTransactionLog()));
+        List<Sale> receipt = Sales(104);
+        receipt.ForEach(s => { s.customer_id = 4; s.display_as = "City Office Supply"; });
+        new SalesReceipts().AddSalesReceipt(receipt, worker, log);
+        Assert.Equal((string)added.Element("ListID"), (string)Company("SalesReceiptRet").Single().Element("CustomerRef").Element("ListID"));
     }
 
     [Fact]

@@ -191,7 +191,7 @@ namespace QBSync.QuickBooks
                                 // The EditSequence from the query is passed through. The modify
                                 // request must carry the current value, so one read in between
                                 // could make it stale.
-                                QBModCusomter(pCustomer, itemCustomer.EditSequence, bgWorker, log);
+                                functionReturnValue = QBModCusomter(pCustomer, itemCustomer.EditSequence, bgWorker, log);
                             }
                             else
                             {
@@ -761,6 +761,7 @@ namespace QBSync.QuickBooks
                                 // name.
                                 pSale.display_as = customerDisplayName;
                                 pSale.qb_customer_id = itemCustomer.ListID;
+                                functionReturnValue = true;
                             }
                             else
                             {
