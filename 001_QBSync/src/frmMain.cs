@@ -224,8 +224,8 @@ namespace QBSync
                 QBSync.QuickBooks.QBConnection.StartQBSession(((Common.Settings.IsQuickBooksFileNull() ? "" : Common.Settings.QuickBooksFile).Trim()));
 
                 // The QuickBooks session is opened before anything else, and every section below
-                // posts through it. It is closed only at the end of a full run or in the catch
-                // block.
+                // posts through it. It is closed at the end of a full run, in the catch block, and
+                // in the finally block on an early return (no key, or a cancel).
                 bgWorker.ReportProgress(0, "*****************  Syncing Start @ " + System.DateTime.Now.ToString() + "  *****************");
 
                 // Without the key no web service call can be made, so the run is cancelled before
@@ -244,6 +244,7 @@ namespace QBSync
                 {
                     Customers clsCustomer = new Customers();
                     DateTime cusLastSync = ConfigGet("CustomerQuery");
+                    DateTime cusSyncStart = DateTime.Now;
                     BradavoCustom MhdCustomer = new BradavoCustom();
 
                     bgWorker.ReportProgress(0, "*************************************************************************");
@@ -331,7 +332,7 @@ namespace QBSync
 
                                 // Cancellation is checked after every record and again after every
                                 // page. A cancel request therefore takes effect at the next record
-                                // or page boundary, with the QuickBooks session left open.
+                                // or page boundary.
                                 System.Threading.Thread.Sleep(30);
                                 if (bgWorker.CancellationPending)
                                 {
@@ -367,10 +368,10 @@ namespace QBSync
                     }
 
                     bgWorker.ReportProgress(0, "*************************************************************************");
-                    // The customer watermark is moved to the current time once all pages are
-                    // processed. The next run then asks only for customers modified since this
-                    // moment.
-                    ConfigSet("CustomerQuery");
+                    // The customer watermark is moved to the section's start once all pages are
+                    // processed. The next run then asks only for customers modified since that
+                    // moment, including those modified while this run was processing.
+                    ConfigSet("CustomerQuery", cusSyncStart);
                 }
 
                 ///Import Vendors to Quickbook
@@ -378,6 +379,7 @@ namespace QBSync
                 {
                     Vendors clsVendor = new Vendors();
                     DateTime vdrLastSync = ConfigGet("VendorQuery");
+                    DateTime vdrSyncStart = DateTime.Now;
                     BradavoCustom MhdVendor = new BradavoCustom();
 
                     bgWorker.ReportProgress(0, "*************************************************************************");
@@ -456,7 +458,7 @@ namespace QBSync
 
                     bgWorker.ReportProgress(0, "");
                     bgWorker.ReportProgress(0, "*************************************************************************");
-                    ConfigSet("VendorQuery");
+                    ConfigSet("VendorQuery", vdrSyncStart);
                 }
 
                 //******************Syncing Bradavo Chart To Quick******************
@@ -466,6 +468,7 @@ namespace QBSync
                 {
                     Accounts clsAccount = new Accounts();
                     DateTime accLastModifed = ConfigGet("AccountQuery");
+                    DateTime accSyncStart = DateTime.Now;
 
                     bgWorker.ReportProgress(0, "*************************************************************************");
                     bgWorker.ReportProgress(0, "****** Exporting Accounts to Bradavo : " + accLastModifed + " *****");
@@ -477,7 +480,7 @@ namespace QBSync
                     bgWorker.ReportProgress(0, "");
                     bgWorker.ReportProgress(0, "*************************************************************************");
 
-                    ConfigSet("AccountQuery");
+                    ConfigSet("AccountQuery", accSyncStart);
                 }
 
                 ///******************Syncing Bradavo to QuickBook sales******************
@@ -1051,7 +1054,7 @@ namespace QBSync
                                 billLog.TxnType = strType;
                                 billLog.BradavoId = Convert.ToString(intTransactionMasterID);
                                 billLog.IsEdit = false;
-                                billLog.SyncDetail = strType+" ID: " + strDocNumber + " Customer: " + strReferenceNumber + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd");
+                                billLog.SyncDetail = strType+" ID: " + strDocNumber + " Vendor: " + strReferenceNumber + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd");
 
                                 var NoneAccountSaleDetail = from p in billDetails where string.IsNullOrEmpty(p.account_mapping) select p;
 
@@ -1162,8 +1165,8 @@ namespace QBSync
                     bgWorker.ReportProgress(0, "*************************************************************************");
                 }
 
-                // The session is closed only after every selected section has run without an
-                // exception.
+                // The session is closed after every selected section has run without an
+                // exception; the finally block below closes it on an early return.
                 QBSync.QuickBooks.QBConnection.EndQBSession();
 
             }
@@ -1173,15 +1176,20 @@ namespace QBSync
                 QBSync.QuickBooks.QBConnection.EndQBSession();
                 // After an error the session is closed and the run reports that nothing was
                 // synced. The timer is stopped and restarted only when the user's timer toggle is
-                // on, so the countdown starts afresh.
-                timer.Stop();
+                // on, so the countdown starts afresh. The timer belongs to the UI thread, so both
+                // run there.
+                this.Invoke(new Action(timer.Stop));
                 blnIsThereReocrd = false;
 
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
 
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                if (blnStartTimer) timer.Start();
+                if (blnStartTimer) this.Invoke(new Action(timer.Start));
+            }
+            finally
+            {
+                QBSync.QuickBooks.QBConnection.EndQBSession();
             }
 
             return blnIsThereReocrd;
@@ -1220,7 +1228,8 @@ namespace QBSync
         /// Upsert data into config table
         /// </summary>
         /// <param name="strKey">record key</param>
-        public void ConfigSet(string strKey)
+        /// <param name="dtValue">value to store; the current time when not given</param>
+        public void ConfigSet(string strKey, DateTime? dtValue = null)
         {
             dsQBSync dsQBSync = new dsQBSync();
             QBSync.Data.dsQBSyncTableAdapters.QBConfigTableAdapter daConfig = new QBSync.Data.dsQBSyncTableAdapters.QBConfigTableAdapter();
@@ -1230,9 +1239,10 @@ namespace QBSync
             {
                 //Update
                 QBSync.Data.dsQBSync.QBConfigRow drConfig = dsQBSync.QBConfig[0];
-                // The watermark is stored as local time at the moment of saving. The update branch
-                // and the insert branch store the same value, so this works as an upsert per key.
-                drConfig.Config_value = DateTime.Now;
+                // The watermark is stored as the given local time, or the moment of saving. The
+                // update branch and the insert branch store the same value, so this works as an
+                // upsert per key.
+                drConfig.Config_value = dtValue ?? DateTime.Now;
                 daConfig.Update(drConfig);
             }
             else
@@ -1240,7 +1250,7 @@ namespace QBSync
                 //Insert
                 QBSync.Data.dsQBSync.QBConfigRow drConfig = dsQBSync.QBConfig.NewQBConfigRow();
                 drConfig.Config_key = strKey;
-                drConfig.Config_value = DateTime.Now;
+                drConfig.Config_value = dtValue ?? DateTime.Now;
                 dsQBSync.QBConfig.AddQBConfigRow(drConfig);
                 daConfig.Update(drConfig);
             }

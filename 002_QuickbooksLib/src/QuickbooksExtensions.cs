@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace QuickbooksLib;
@@ -31,7 +32,8 @@ public static class QuickbooksExtensions
 
     public static string ToQBDateTime(this DateTime value)
     {
-        // Local time with its offset, for example 2024-03-05T14:07:09-05:00.
-        return value.ToString(@"yyyy-MM-ddTHH:mm:sszzz");
+        // Local time with its offset, for example 2024-03-05T14:07:09-05:00, in the Gregorian
+        // calendar with these separators whatever the current culture.
+        return value.ToString(@"yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
     }
 }

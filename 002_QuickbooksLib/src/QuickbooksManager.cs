@@ -51,6 +51,9 @@ public class QuickbooksManager : IQuickbooksManager
         }
         catch (Exception ex)
         {
+            // A failure after BeginSession (the version lookup) leaves IsConnected true, so the
+            // session is torn down here as well.
+            Cleanup();
             throw new QuickbooksConnectionException(Explain(ex, companyFile), ex);
         }
         finally

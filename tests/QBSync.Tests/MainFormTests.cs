@@ -58,6 +58,8 @@ public class MainFormTests : SyncEnvironment
         Assert.NotEmpty(Service("Account"));
         Assert.Contains(TransactionLog().Rows.Cast<System.Data.DataRow>(), r => (string)r["TxnType"] == "Deposit" && (int)r["StatusCode"] == 100);
         Assert.NotEmpty(Field<Label>(form, "lblLastSync").Text);
+        // The watermarks are the sections' start: what changes while they run is read next time.
+        Assert.True(form.ConfigGet("CustomerQuery") < TransactionLog().Rows.Cast<System.Data.DataRow>().Where(r => ((string)r["TxnType"]).StartsWith("Customer")).Min(r => (DateTime)r["LogDate"]));
     }
 
     [Fact]
@@ -90,6 +92,7 @@ public class MainFormTests : SyncEnvironment
         Assert.True(noKey.Cancel);
         Assert.Contains("Customer QB Key is not defined in settings", Field<TextBox>(form, "txtStatus").Text);
         Assert.Empty(Company("CustomerRet"));
+        Assert.Throws<QuickbooksLib.Exceptions.QuickbooksConnectionException>(() => QBSync.QuickBooks.QBConnection.ProcessRequest(""));
 
         Common.Settings.MasjidKey = Key;
         Call(form, "btnCancel_Click", null, EventArgs.Empty);
@@ -97,6 +100,7 @@ public class MainFormTests : SyncEnvironment
         Call(form, "Sync", cancelled);
         Assert.True(cancelled.Cancel);
         Assert.Single(Company("CustomerRet"));
+        Assert.Throws<QuickbooksLib.Exceptions.QuickbooksConnectionException>(() => QBSync.QuickBooks.QBConnection.ProcessRequest(""));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -57,13 +58,38 @@ public class QuickBooksTests : SyncEnvironment
     }
 
     [Fact]
+    public void ACustomerAddedByNameIsRetriedOnceUnderANumberedName()
+    {
+        Vendor vendor = service.GetVendorsFromModifiedDate(Key, Since).Single(v => v.vendor_id == 11);
+        new Vendors().QBAddVendor(vendor, "", worker, new MdlTransactionLog());
+        new Vendors().QBAddVendor(vendor, "4", worker, new MdlTransactionLog());
+
+        // Vendors hold "City Office Supply" and the retry's "City Office Supply 4": no third try.
+        Assert.Equal("", new Customers().QBAddCusomter("City Office Supply", 0, 4, worker, log));
+        Assert.Empty(Company("CustomerRet"));
+    }
+
+    [Fact]
+    public void ABillsVendorWhoseLongNameACustomerUsesIsAddedUnderANumberedName()
+    {
+        const string name = "Metro Utilities and Municipal Water Services";
+        new Customers().QBAddCusomter(name, 0, 0, worker, new MdlTransactionLog());
+        Bill bill = service.GetBillsFromModifiedDate(Key, Since, 0, 50).First(b => b.vendor_id == 12);
+        bill.display_as = name;
+
+        Assert.True(new Vendors().QBAddVendor(bill, "", worker, log));
+        Assert.Equal(name.Substring(0, 38) + " 12", (string)Company("VendorRet").Single().Element("Name"));
+    }
+
+    [Fact]
     public void EveryMissingReferenceOfASalesReceiptIsAddedAndItIsRetried()
     {
         // The sample receipt lacks its customer, class "Ramadan" and deposit account; here the
-        // deposit account's parent and the line's item (and the item's account) are missing too.
+        // deposit account's parent and the line's item (and the item's account) are missing too;
+        // the item's name is cut to 31 characters.
         List<Sale> receipt = Sales(101);
         receipt[0].account_mapping = "Bank Accounts:Savings";
-        receipt[1].account_name = "Zakat";
+        receipt[1].account_name = "Zakat and Sadaqah Fund for the Needy";
         receipt[1].account_mapping = "Zakat Fund";
 
         new SalesReceipts().AddSalesReceipt(receipt, worker, log);
@@ -73,13 +99,13 @@ public class QuickBooksTests : SyncEnvironment
         Assert.Equal("Bank Accounts:Savings", (string)added.Element("DepositToAccountRef").Element("FullName"));
         Assert.Equal(new[] { "Bank", "Bank", "Income" }, Company("AccountRet").Skip(5).Select(a => (string)a.Element("AccountType")));
         Assert.Equal(new[] { "Bank Accounts", "Bank Accounts:Savings", "Zakat Fund" }, CompanyNames("AccountRet").Skip(5));
-        Assert.Equal("Zakat Fund", (string)Company("ItemServiceRet").Single(i => (string)i.Element("Name") == "Zakat").Element("SalesOrPurchase").Element("AccountRef").Element("FullName"));
+        Assert.Equal("Zakat Fund", (string)Company("ItemServiceRet").Single(i => (string)i.Element("Name") == "Zakat and Sadaqah Fund for the").Element("SalesOrPurchase").Element("AccountRef").Element("FullName"));
         Assert.Contains("Ramadan", CompanyNames("ClassRet"));
         Assert.All(Service("Sale").Where(s => (string)s.Element("transaction_master_id") == "101"), s => Assert.Equal((string)added.Element("TxnID"), Txn(s)));
     }
 
     [Fact]
-    public void AMissingClassOfACheckIsAddedUnderItsParentAndTheCheckRetried()
+    public void AMissingClassOfACheckIsAddedUnderItsParentAndTheCheckRetriedThenUpdated()
     {
         List<Bill> check = service.GetBillsFromModifiedDate(Key, Since, 0, 50).Where(b => b.transaction_master_id == 402).ToList();
         check[1].class_name = "Programs:Youth Program";
@@ -89,6 +115,11 @@ public class QuickBooksTests : SyncEnvironment
         Assert.Equal(100, log.StatusCode);
         Assert.Equal(new[] { "General", "Programs", "Programs:Youth Program" }, CompanyNames("ClassRet"));
         Assert.Equal("Programs:Youth Program", (string)Company("CheckRet").Single().Descendants("ClassRef").Single().Element("FullName"));
+
+        // Its lines name no customer: the payee is a vendor.
+        check.ForEach(b => b.qb_txn_id = (string)Company("CheckRet").Single().Element("TxnID"));
+        Assert.True(new Checks().UpdateCheck(check, worker, new MdlTransactionLog()));
+        Assert.Empty(Company("CheckRet").Single().Descendants("CustomerRef"));
     }
 
     [Fact]
@@ -119,6 +150,9 @@ public class QuickBooksTests : SyncEnvironment
     [Fact]
     public void ADepositGroupIsPostedAsOneBatchDepositAndItsIdsWrittenBack()
     {
+        // Amounts keep their decimal point under a culture with a decimal comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         // The two sample deposits, staged as one group: same day, account and payment method.
         var ds = new dsQBSync { EnforceConstraints = false };
         foreach (Deposit d in service.GetDepositsFromModifiedDate(Key, Since, 0, 100))
@@ -135,17 +169,19 @@ public class QuickBooksTests : SyncEnvironment
             row.other_reference_of_detail = d.other_reference_of_detail;
             row.payment_method = 2;
             row.class_name = d.class_name;
-            row.display_as = d.display_as;
+            row.display_as = d.display_as + " "; // trimmed where it is sent
             row.contact_id = d.contact_id;
             row.customer_id = d.customer_id;
             ds.tmpDeposit.AddtmpDepositRow(row);
         }
 
-        new Deposits().AddBatchDeposit(ds.tmpDeposit, worker, log);
+        try { new Deposits().AddBatchDeposit(ds.tmpDeposit, worker, log); }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         XElement deposit = Company("DepositRet").Single();
         Assert.Equal(100, log.StatusCode);
         Assert.Equal(new[] { "Ahmed Ali", "Fatima Khan" }, deposit.Elements("DepositLineRet").Select(l => (string)l.Element("EntityRef").Element("FullName")));
+        Assert.Equal(new[] { "100.00", "250.00" }, deposit.Elements("DepositLineRet").Select(l => (string)l.Element("Amount")));
         Assert.All(Service("Deposit"), d => Assert.Equal((string)deposit.Element("TxnID"), Txn(d)));
     }
 

@@ -24,6 +24,7 @@ public interface IQBSyncRepository
 public class QBSyncRepository : IQBSyncRepository
 {
     private string _connectionString = null!;
+    private readonly SemaphoreSlim _mutex = new(1);
     private readonly IConnectionProvider _connectionProvider;
 
     public QBSyncRepository(IConnectionProvider connectionProvider)
@@ -33,8 +34,7 @@ public class QBSyncRepository : IQBSyncRepository
 
     public async Task<IDbConnection> CreateConnectionAsync()
     {
-        var mutex = new SemaphoreSlim(1);
-        await mutex.WaitAsync().ConfigureAwait(false);
+        await _mutex.WaitAsync().ConfigureAwait(false);
 
         try
         {
@@ -55,7 +55,7 @@ public class QBSyncRepository : IQBSyncRepository
         }
         finally
         {
-            mutex.Release();
+            _mutex.Release();
         }
 
         // Returns an already opened connection. The caller owns it and must dispose it.

@@ -62,7 +62,7 @@ namespace QBSync.Operations
                     ItemRef_ListID = (string?)a.itemRef?.Element("ListID"),
                     ItemRef_FullName = (string?)a.itemRef?.Element("FullName"),
                     Desc = (string?)a.line.Element("Desc"),
-                    Quantity = (int?)a.line.Element("Quantity"),
+                    Quantity = (int?)(decimal?)a.line.Element("Quantity"),
                     Rate = (decimal?)a.line.Element("Rate"),
                     Amount = (decimal?)a.line.Element("Amount")
                 }).ToList(),

@@ -76,16 +76,17 @@ namespace QBSync.Operations
             catch
             {
                 transaction.Rollback();
+                throw;
             }
         }
 
         /// <summary>
-        /// Depth is the number of colons in the parent's full name. For example, "A:B" gives 1, and
-        /// no parent gives 0.
+        /// Depth is one more than the number of colons in the parent's full name. For example, "A"
+        /// gives 1, "A:B" gives 2, and no parent gives 0.
         /// </summary>
         private static int GetSublevel(Customer customer)
         {
-            return customer.ParentRef_FullName?.Count(i => i == ':') ?? 0;
+            return string.IsNullOrEmpty(customer.ParentRef_FullName) ? 0 : customer.ParentRef_FullName.Count(i => i == ':') + 1;
         }
 
         public override string Group => "Customer";

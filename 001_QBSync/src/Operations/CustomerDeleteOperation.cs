@@ -76,6 +76,7 @@ namespace QBSync.Operations
             catch
             {
                 transaction.Rollback();
+                throw;
             }
         }
 

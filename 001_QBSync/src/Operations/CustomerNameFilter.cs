@@ -13,13 +13,17 @@ namespace QBSync.Operations
 
         public override IEnumerable<XElement> GetFilterElements()
         {
+            // A full name is a selector of its own and takes no list filter beside it.
+            if (!string.IsNullOrWhiteSpace(this.FullName))
+            {
+                yield return new XElement("FullName", this.FullName);
+                yield break;
+            }
+
             if (this.MaxReturned != null)
                 yield return new XElement("MaxReturned", this.MaxReturned.Value);
 
             yield return new XElement("ActiveStatus", "All");
-
-            if (!string.IsNullOrWhiteSpace(this.FullName))
-                yield return new XElement("FullName", this.FullName);
         }
     }
 }

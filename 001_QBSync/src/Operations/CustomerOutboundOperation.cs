@@ -3,6 +3,7 @@ using QBSync.Models;
 using QBSync.Modules.Api.Dtos;
 using QBSync.Quickbooks;
 using QBSync.DAL;
+using QBSync.Operations.Queries;
 using QuickbooksLib;
 
 namespace QBSync.Operations;
@@ -72,8 +73,9 @@ public class CustomerOutboundOperation(
 			if (string.Equals(item.Action, "Delete", StringComparison.OrdinalIgnoreCase))
 				return Failed(item, "Deleting customers in QuickBooks is not supported.");
 
-			// Already there? Don't create a duplicate.
-			var existing = FindByName(item.FullName);
+			// Already there? Don't create a duplicate. Only adds are looked up; a modify would find
+			// the record itself.
+			var existing = string.IsNullOrWhiteSpace(item.QbId) ? FindByName(item.FullName) : null;
 			// A name match is treated as success, with the existing ListID reported back in place
 			// of a new record.
 			if (!string.IsNullOrWhiteSpace(existing))
@@ -81,6 +83,9 @@ public class CustomerOutboundOperation(
 
 			var parser  = new CustomerParser();
 			var request = ToModel(item);
+			// A modify needs the record's current EditSequence, or QuickBooks refuses it.
+			if (!string.IsNullOrWhiteSpace(item.QbId))
+				request.EditSequence = new QuickbooksEntityQuery(QuickbooksContext).GetResults(Group, new[] { item.QbId }).FirstOrDefault()?.EditSequence;
 			// A record with no QbId is added; one with a QbId is modified in place.
 			var result  = string.IsNullOrWhiteSpace(item.QbId)
 				? new CustomerCreateRequest(QuickbooksContext, parser).GetResults(new[] { request })?.FirstOrDefault()

@@ -24,6 +24,9 @@ public class InvoicePagerFilter : QuickbooksPagerFilter
             yield return item;
         }
 
+        // Line items have to be requested explicitly, or the parser finds no invoice lines.
+        yield return new XElement("IncludeLineItems", "true");
+
         // Asks for linked transactions as well, which InvoiceParser reads into LinkedTxnDetails.
         yield return new XElement("IncludeLinkedTxns", "true");
     }

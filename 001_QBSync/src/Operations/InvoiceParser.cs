@@ -82,7 +82,7 @@ public class InvoiceParser : QuickbooksParser<InvoiceModel>
                         ItemRef_ListID = (string)a.itemRef?.Element("ListID"),
                         ItemRef_FullName = (string)a.itemRef?.Element("FullName"),
                         Desc = (string)a.line.Element("Desc"),
-                        Quantity = int.TryParse(a.quantity, NumberStyles.Number, CultureInfo.InvariantCulture, out var q) ? q : null,
+                        Quantity = decimal.TryParse(a.quantity, NumberStyles.Number, CultureInfo.InvariantCulture, out var q) ? (int)q : null,
                         Rate = (decimal?)a.line.Element("Rate"),
                         Amount = (decimal?)a.line.Element("Amount"),
                     };

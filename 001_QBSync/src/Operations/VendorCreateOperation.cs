@@ -91,9 +91,10 @@ namespace QBSync.Operations
 			}
 			catch
 			{
-				// Any failure undoes every update in the batch and the exception is swallowed, so
-				// the loop carries on with the next batch.
+				// Any failure undoes every update in the batch and the exception is rethrown to the
+				// caller.
 				transaction.Rollback();
+				throw;
 			}
 		}
 		private async Task SetCustomFieldsAsync(List<VendorResult> results)

@@ -72,9 +72,10 @@ namespace QBSync.Operations
 			}
 			catch
 			{
-				// A failed local delete rolls back the whole batch and is swallowed, although
-				// those vendors are already gone from the accounting file.
+				// A failed local delete rolls back the whole batch and is rethrown, as those
+				// vendors are already gone from the accounting file.
 				transaction.Rollback();
+				throw;
 			}
 		}
 

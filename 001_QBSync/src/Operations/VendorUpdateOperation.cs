@@ -80,9 +80,9 @@ namespace QBSync.Operations
             }
             catch
             {
-                // A failed save rolls back the whole chunk and the error is not rethrown, so the
-                // run continues with the next chunk.
+                // A failed save rolls back the whole chunk and the error is rethrown to the caller.
                 transaction.Rollback();
+                throw;
             }
         }
         /// <summary>

@@ -35,9 +35,9 @@ namespace QBSync.Operations
                 vendor.VendorAddress_PostalCode != null ? new XElement("PostalCode", vendor.VendorAddress_PostalCode) : null,
                 vendor.VendorAddress_Country != null ? new XElement("Country", vendor.VendorAddress_Country) : null),
                 vendor.Phone != null ? new XElement("Phone", vendor.Phone) : null,
-                new XElement("AdditionalContactRef",
+                vendor.Mobile != null ? new XElement("AdditionalContactRef",
                 new XElement("ContactName", "Mobile"),
-                new XElement("ContactValue", vendor.Mobile ?? string.Empty)),
+                new XElement("ContactValue", vendor.Mobile)) : null,
                 VendorHelper.GetVendorTypeRef(vendor),
                 vendor.IsVendorEligibleFor1099.HasValue ? new XElement("IsVendorEligibleFor1099", vendor.IsVendorEligibleFor1099) : null
                 ),

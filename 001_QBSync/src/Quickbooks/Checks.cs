@@ -2,6 +2,7 @@ using QBSync.WebService;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -120,7 +121,7 @@ namespace QBSync.QuickBooks
                             accRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", pBill.account_mapping));
                             // The amount always has two decimals and no thousands separator. For
                             // example, 1234.5 is sent as "1234.50" and 0.5 as "0.50".
-                            expenselinrtadd.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBill.dr == null ? "" : pBill.dr.ToString("###0.00")));
+                            expenselinrtadd.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBill.dr == null ? "" : pBill.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!string.IsNullOrEmpty(pBill.memo_of_detail))
                                 expenselinrtadd.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBill.memo_of_detail));
 
@@ -483,19 +484,10 @@ namespace QBSync.QuickBooks
                             XmlElement accRef = pXmlDoc.CreateElement("AccountRef");
                             expenselinrtmod.AppendChild(accRef);
                             accRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", pBillLine.account_mapping));
-                            expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBillLine.dr == null ? "" : pBillLine.dr.ToString("###0.00")));
+                            expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBillLine.dr == null ? "" : pBillLine.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
 
                             if (!string.IsNullOrEmpty(pBillLine.memo_of_detail))
                                 expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBillLine.memo_of_detail));
-
-                            // The vendor's stored ListID is preferred over the display name, since
-                            // a ListID still matches after the name changes in QuickBooks.
-                            XmlElement customerref = pXmlDoc.CreateElement("CustomerRef");
-                            expenselinrtmod.AppendChild(customerref);
-                            if (!string.IsNullOrEmpty(pBill[0].qb_vendor_id))
-                                customerref.AppendChild(MakeSimpleElem(pXmlDoc, "ListID", pBill[0].qb_vendor_id));
-                            else
-                                customerref.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", strDisplayName));
 
                             string strClassName = pBillLine.class_name;
                             // ClassRef is always sent on update, even when the line has no class

@@ -948,13 +948,17 @@ namespace QBSync.QuickBooks
                                 }
                                 // For example, "Jane Doe" with customer 57 becomes "Jane Doe 57".
                                 // A 41-character name is cut to 41 - 2 - 1 = 38 characters before
-                                // " 57" is added.
-                                string newName = Common.Truncate(CustomerFullName, 41 - postFix.Length - 1) + " " + postFix;
-                                newName = Common.Truncate(newName.Trim(), 41);
+                                // " 57" is added. A name that already ends with the postfix is
+                                // the retry itself, so it is not retried again.
+                                if (!CustomerFullName.EndsWith(" " + postFix))
+                                {
+                                    string newName = Common.Truncate(CustomerFullName, 41 - postFix.Length - 1) + " " + postFix;
+                                    newName = Common.Truncate(newName.Trim(), 41);
 
-                                log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
+                                    log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
 
-                                returnValue = QBAddCusomter(newName, contactId, customerId, bgWorker, log);
+                                    returnValue = QBAddCusomter(newName, contactId, customerId, bgWorker, log);
+                                }
                                 if (string.IsNullOrEmpty(returnValue))
                                 {
                                     bgWorker.ReportProgress(0, "Error! Adding in Customer");

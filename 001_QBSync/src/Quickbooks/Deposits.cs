@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using QBSync.WebService;
@@ -187,7 +188,7 @@ namespace QBSync.QuickBooks
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className, strParentClass))
+                                if (obj.AddClass(className1, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     TxnID = AddDeposit(pSales, bgWorker, log);
@@ -328,9 +329,10 @@ namespace QBSync.QuickBooks
                             {
                                 string customerName = arrStr[1];
                                 log.SyncDetail += Environment.NewLine + "Adding Customer... " + customerName;
-                                // The row whose display_as equals the quoted name provides the
-                                // contact and customer ids for creating the customer.
-                                dsQBSync.tmpDepositRow customer = (from a in dtDeposit where a.display_as == customerName select a).First();
+                                // The credit row whose display_as, trimmed and cut as its line
+                                // sent it, equals the quoted name provides the contact and
+                                // customer ids for creating the customer.
+                                dsQBSync.tmpDepositRow customer = (from a in dtDeposit where a.cr > 0 && Common.Truncate(a.display_as.Trim(), 41) == customerName select a).First();
                                 string liastId = objCustomers.QBAddCusomter(customerName, customer.contact_id, customer.customer_id, bgWorker, log);
                                 if(!string.IsNullOrEmpty(liastId))
                                 {
@@ -400,7 +402,7 @@ namespace QBSync.QuickBooks
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className, strParentClass))
+                                if (obj.AddClass(className1, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     result = AddBatchDeposit(dtDeposit, bgWorker, log);
@@ -626,7 +628,7 @@ namespace QBSync.QuickBooks
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className, strParentClass))
+                                if (obj.AddClass(className1, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     TxnID = UpdateDeposit(pSales, bgWorker, log);
@@ -715,7 +717,7 @@ namespace QBSync.QuickBooks
 
             // The amount is formatted with two decimals and no grouping. For example, 1234.5
             // becomes "1234.50" and 0.456 becomes "0.46".
-            qbDepositLine.AppendChild(MakeSimpleElem(doc, "Amount", pAmount.ToString("###0.00")));
+            qbDepositLine.AppendChild(MakeSimpleElem(doc, "Amount", pAmount.ToString("###0.00", CultureInfo.InvariantCulture)));
 
             return qbDepositLine;
         }

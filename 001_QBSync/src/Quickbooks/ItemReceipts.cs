@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Web.Services.Protocols;
 using System.Web.Services;
 using System.Xml;
@@ -117,9 +118,9 @@ namespace QBSync.QuickBooks
 
                             accountLineRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", pDebit.account_mapping));
                             // The pattern "###0.00" always writes two decimals with no grouping.
-                            // For example, 1234.5 becomes 1234.50 and 0.5 becomes 0.50. The
-                            // decimal separator follows the current culture.
-                            expenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", pDebit.dr.ToString("###0.00")));
+                            // For example, 1234.5 becomes 1234.50 and 0.5 becomes 0.50, with a
+                            // point whatever the current culture.
+                            expenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", pDebit.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!String.IsNullOrEmpty(pDebit.memo_of_detail)) expenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", pDebit.memo_of_detail));
                             string class_name = pDebit.class_name;
 
@@ -512,7 +513,7 @@ namespace QBSync.QuickBooks
                             expenseLineMod.AppendChild(accountLineRef);
 
                             accountLineRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", pDebit.account_mapping));
-                            expenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", pDebit.dr.ToString("###0.00")));
+                            expenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", pDebit.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!String.IsNullOrEmpty(pDebit.memo_of_detail)) expenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", pDebit.memo_of_detail));
                             string class_name = pDebit.class_name;
                             // ClassRef is always written, with an empty FullName when the line has

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.ComponentModel;
+using System.Globalization;
 using QBSync.WebService;
 
 namespace QBSync.QuickBooks
@@ -61,7 +62,7 @@ namespace QBSync.QuickBooks
                         AccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", AccountName));
                         // "###0.00" always gives two decimals and no grouping. For example, 1234.5
                         // becomes "1234.50" and 0.5 becomes "0.50".
-                        JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.dr.ToString("###0.00"))));
+                        JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.dr.ToString("###0.00", CultureInfo.InvariantCulture))));
                         if (!string.IsNullOrEmpty(pSale.memo_of_detail))
                             JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Memo", pSale.memo_of_detail));
                     }
@@ -72,7 +73,7 @@ namespace QBSync.QuickBooks
                         XmlElement AccountRef = xmldoc.CreateElement("AccountRef");
                         JournalCreditLine.AppendChild(AccountRef);
                         AccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", AccountName));
-                        JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.cr.ToString("###0.00"))));
+                        JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.cr.ToString("###0.00", CultureInfo.InvariantCulture))));
                         if (!string.IsNullOrEmpty(pSale.memo_of_detail))
                             JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Memo", pSale.memo_of_detail));
                     }
@@ -283,7 +284,7 @@ namespace QBSync.QuickBooks
                         XmlElement AccountRef = xmldoc.CreateElement("AccountRef");
                         JournalDebitLine.AppendChild(AccountRef);
                         AccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", AccountName));
-                        JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.dr.ToString("###0.00"))));
+                        JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.dr.ToString("###0.00", CultureInfo.InvariantCulture))));
                         if (!string.IsNullOrEmpty(pSale.memo_of_detail))
                             JournalDebitLine.AppendChild(MakeSimpleElem(xmldoc, "Memo", pSale.memo_of_detail));
                     }
@@ -296,7 +297,7 @@ namespace QBSync.QuickBooks
                         XmlElement AccountRef = xmldoc.CreateElement("AccountRef");
                         JournalCreditLine.AppendChild(AccountRef);
                         AccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", AccountName));
-                        JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.cr.ToString("###0.00"))));
+                        JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Amount", (pSale.cr.ToString("###0.00", CultureInfo.InvariantCulture))));
                         if (!string.IsNullOrEmpty(pSale.memo_of_detail))
                             JournalCreditLine.AppendChild(MakeSimpleElem(xmldoc, "Memo", pSale.memo_of_detail));
                     }

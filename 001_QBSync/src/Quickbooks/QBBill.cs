@@ -5,6 +5,7 @@ using System.Xml;
 using QBSync.WebService;
 using System.Windows.Forms;
 using System.ComponentModel;
+using System.Globalization;
 namespace QBSync.QuickBooks
 {
     public class QBBill
@@ -93,9 +94,8 @@ namespace QBSync.QuickBooks
                             ExpenseLineAdd.AppendChild(xmlAccountRef);
                             xmlAccountRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", item.account_mapping));
                             // The format gives two decimals with no group separators, for example
-                            // 1234.5 becomes "1234.50". The current culture decides the decimal
-                            // mark.
-                            ExpenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", item.dr.ToString("###0.00")));
+                            // 1234.5 becomes "1234.50", with a point whatever the current culture.
+                            ExpenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", item.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!string.IsNullOrEmpty(item.memo_of_detail))
                                 ExpenseLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", item.memo_of_detail));
 
@@ -312,9 +312,6 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnId;
                                 log.IsEdit = false;
                                 log.StatusCode = 100;
-                                // This overwrites the RefNumber captured above with the TxnID, so
-                                // the log keeps the TxnID in both fields.
-                                log.QBRefNumber = txnId;
                                 flgRet = true;
                                 return flgRet;
                             }
@@ -429,7 +426,7 @@ namespace QBSync.QuickBooks
                             XmlElement xmlAccountRef = inputXMLDoc.CreateElement("AccountRef");
                             ExpenseLineMod.AppendChild(xmlAccountRef);
                             xmlAccountRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", item.account_mapping));
-                            ExpenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", item.dr.ToString("###0.00")));
+                            ExpenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", item.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!string.IsNullOrEmpty(item.memo_of_detail))
                                 ExpenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", item.memo_of_detail));
 

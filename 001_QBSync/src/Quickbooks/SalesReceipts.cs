@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
+using System.Globalization;
 using QBSync.WebService;
 using QBSync.QuickBooks;
 using System.Xml;
@@ -286,10 +287,10 @@ namespace QBSync.QuickBooks
                                 if (tmpStr.Count() > 1)
                                 {
                                     string ProductName = tmpStr[1];
-                                    // The missing item is matched to rows by the full untruncated
-                                    // account_name. The first match supplies the data for the new
-                                    // service item.
-                                    List<Sale> FoundSales = pSales.Where(w => w.account_name == ProductName).ToList();
+                                    // The missing item is matched to rows by account_name, cut and
+                                    // trimmed as the line sent it. The first match supplies the data
+                                    // for the new service item.
+                                    List<Sale> FoundSales = pSales.Where(w => Common.Truncate(w.account_name, 31).Trim() == ProductName).ToList();
 
                                     log.SyncDetail += Environment.NewLine + "Adding Item... " + ProductName;
                                     if (clsProduct.ServiceItemAdd(FoundSales[0], bgWorker, log))
@@ -661,7 +662,7 @@ namespace QBSync.QuickBooks
                                 if (tmpStr.Count() > 1)
                                 {
                                     string ProductName = tmpStr[1];
-                                    List<Sale> FoundSales = pSales.Where(w => w.account_name == ProductName).ToList();
+                                    List<Sale> FoundSales = pSales.Where(w => Common.Truncate(w.account_name, 31).Trim() == ProductName).ToList();
 
                                     log.SyncDetail += Environment.NewLine + "Adding Item... " + ProductName;
                                     if (clsProduct.ServiceItemAdd(FoundSales[0], bgWorker, log))
@@ -796,18 +797,18 @@ namespace QBSync.QuickBooks
             salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Desc", Desc));
             // The "###0.00" format always gives two decimals with no grouping separator. For
             // example, 1234.5 becomes "1234.50".
-            if (Quantity > 0) salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Quantity", Quantity.ToString("###0.00")));
+            if (Quantity > 0) salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Quantity", Quantity.ToString("###0.00", CultureInfo.InvariantCulture)));
             if (!UseQBRate)
             {
                 if (IsUniteRate)
                 {
-                    salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Rate", ProductAmount.ToString("###0.00")));
+                    salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Rate", ProductAmount.ToString("###0.00", CultureInfo.InvariantCulture)));
                 }
                 else
                 {
                     // A zero amount is sent as a 0.00 rate instead of an Amount element.
                     if (ProductAmount != 0)
-                        salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", ProductAmount.ToString("###0.00")));
+                        salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Amount", ProductAmount.ToString("###0.00", CultureInfo.InvariantCulture)));
                     else
                         salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Rate", "0.00"));
                 }

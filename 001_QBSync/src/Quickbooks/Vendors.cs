@@ -504,10 +504,12 @@ namespace QBSync.QuickBooks
             bool flag = false;
             try
             {
-                // The postfix is always appended after a space. With an empty postfix, Trim
-                // removes the trailing space, so the name is display_as alone, capped at 41
+                // The name rule is the same as the vendor overload: display_as is cut to leave
+                // room for one space and the postfix, then the name is trimmed and capped at 41
                 // characters.
-                string strVendorName = pBill.display_as + " " + pNamePostFix;
+                string strVendorName = pBill.display_as;
+                if (pNamePostFix.Length > 0)
+                    strVendorName = Common.Truncate(pBill.display_as, 41 - pNamePostFix.Length - 1) + " " + pNamePostFix;
                 strVendorName = Common.Truncate(strVendorName.Trim(), 41);
 
                 //^^^^^^^^^ QuickBooks Request XML

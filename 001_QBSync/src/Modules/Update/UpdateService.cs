@@ -61,7 +61,7 @@ public class UpdateService : IUpdateService, IEnableLogger
             return UpdateCheck.Failed($"The update service reported an unusable version, '{feed.Version}'.");
 
         var current = CurrentVersion;
-        var isNewer = new Version(latest.Major, latest.Minor, latest.Build)
+        var isNewer = new Version(latest.Major, latest.Minor, Math.Max(latest.Build, 0))
                       > new Version(current.Major, current.Minor, current.Build);
         if (!isNewer)
         {
@@ -97,7 +97,6 @@ public class UpdateService : IUpdateService, IEnableLogger
         await File.WriteAllBytesAsync(target, bytes, cancellationToken).ConfigureAwait(false);
 
         progress?.Report("Starting the installer...");
-        WritePendingUpdate(update.Version);
         StartRelauncher(target);
         Process.Start(new ProcessStartInfo
         {
@@ -106,6 +105,7 @@ public class UpdateService : IUpdateService, IEnableLogger
             Arguments = "/SILENT /CLOSEAPPLICATIONS",
             UseShellExecute = true,
         });
+        WritePendingUpdate(update.Version);
         this.Log().Info($"Launched the installer for {update.Version}.");
     }
 
