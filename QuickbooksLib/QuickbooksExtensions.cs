@@ -21,7 +21,7 @@ public static class QuickbooksExtensions
             new XElement("QBXML",
                 new XElement("QBXMLMsgsRq",
                     new XAttribute("onError", stopOnError ? "stopOnError" : "continueOnError"),
-                    requests.Select(xml => xml)
+                    requests
                 )
             )
         );

@@ -71,9 +71,9 @@ public abstract class QuickbooksPager<T, TParser, TFilter>
             new XAttribute("metaData", "MetaDataAndResponseData"),
             IsPager ? new XAttribute("iterator", iterator) : null,
             IsPager && iterator == "Continue" ? new XAttribute("iteratorID", _iteratorId!) : null,
-            filter.GetFilterElements().Select(el => el),
-            parser.GetIncludeRetElements().Select(el => el),
-            parser.GetExtraElements().Select(el => el)
+            filter.GetFilterElements(),
+            parser.GetIncludeRetElements(),
+            parser.GetExtraElements()
         );
 
         return _quickbooksContext.BuildRequest(queryElement);
@@ -82,7 +82,7 @@ public abstract class QuickbooksPager<T, TParser, TFilter>
     protected virtual QuickbooksPagerResponse<T> GetResponse(TParser parser, string responseXml)
     {
         // Single throws unless the response holds exactly one query result element.
-        var response = XDocument.Parse(responseXml).Descendants($"{Prefix}QueryRs")
+        return XDocument.Parse(responseXml).Descendants($"{Prefix}QueryRs")
             .Select(res => new QuickbooksPagerResponse<T>
         {
             RequestId = (int?)res.Attribute("requestID"),
@@ -94,8 +94,6 @@ public abstract class QuickbooksPager<T, TParser, TFilter>
             IteratorId = (string?)res.Attribute("iteratorID"),
             Data = res.Descendants($"{Prefix}Ret").Select(ret => parser.Parse(ret)).ToList()
         }).Single();
-
-        return response;
     }
 
     protected virtual bool IsPager => true;

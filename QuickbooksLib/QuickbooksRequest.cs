@@ -39,7 +39,7 @@ public abstract class QuickbooksRequest<T, TParser>
     {
         // The element name is built from Prefix and the request type, for example a "Customer"
         // prefix with Add gives CustomerAddRs.
-        var responses = XDocument.Parse(responseXml).Descendants($"{Prefix}{RequestType}Rs").Select(res => new QuickbooksResponse<T>
+        return XDocument.Parse(responseXml).Descendants($"{Prefix}{RequestType}Rs").Select(res => new QuickbooksResponse<T>
         {
             RequestId = (int?)res.Attribute("requestID"),
             StatusCode = (int)res.Attribute("statusCode")!,
@@ -48,12 +48,7 @@ public abstract class QuickbooksRequest<T, TParser>
             ReturnCount = (int?)res.Attribute("retCount"),
             IteratorRemainingCount = (int?)res.Attribute("iteratorRemainingCount"),
             IteratorId = (string?)res.Attribute("iteratorID"),
-            Data = res.Descendants($"{Prefix}Ret").Select(ret =>
-            {
-                var parser = _parser;
-                return parser.Parse(ret);
-            }).SingleOrDefault()
+            Data = res.Descendants($"{Prefix}Ret").Select(ret => _parser.Parse(ret)).SingleOrDefault()
         }).ToList();
-        return responses;
     }
 }
