@@ -300,7 +300,7 @@ namespace QBSync
                                 {
                                     // An empty qb_list_id means the customer has never been added
                                     // to QuickBooks.
-                                    blnAddCustomerFlag = clsCustomer.QBAddCusomter(customer, "", bgWorker, cusLog);
+                                    blnAddCustomerFlag = clsCustomer.QBAddCustomer(customer, "", bgWorker, cusLog);
                                 }
                                 else
                                 {
@@ -314,14 +314,14 @@ namespace QBSync
                                     if (string.IsNullOrEmpty(strEditSequence))
                                     {
                                         //strEditSequence empty, mean cannot get the record in quickbook, thus inserting new
-                                        blnAddCustomerFlag = clsCustomer.QBAddCusomter(customer, "", bgWorker, cusLog);
+                                        blnAddCustomerFlag = clsCustomer.QBAddCustomer(customer, "", bgWorker, cusLog);
                                     }
                                     else
                                     {
                                         // IsEdit is set only on this path, so the log tells
                                         // modifications apart from additions.
                                         cusLog.IsEdit = true;
-                                        blnAddCustomerFlag = clsCustomer.QBModCusomter(customer, strEditSequence, bgWorker, cusLog);
+                                        blnAddCustomerFlag = clsCustomer.QBModCustomer(customer, strEditSequence, bgWorker, cusLog);
                                     }
                                 }
 

@@ -15,7 +15,7 @@ namespace QBSync.QuickBooks
             elem.InnerText = tagVal;
             return elem;
         }
-        public bool QBAddCusomter(Customer pCustomer, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
+        public bool QBAddCustomer(Customer pCustomer, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
             bool functionReturnValue = false;
             try
@@ -191,7 +191,7 @@ namespace QBSync.QuickBooks
                                 // The EditSequence from the query is passed through. The modify
                                 // request must carry the current value, so one read in between
                                 // could make it stale.
-                                functionReturnValue = QBModCusomter(pCustomer, itemCustomer.EditSequence, bgWorker, log);
+                                functionReturnValue = QBModCustomer(pCustomer, itemCustomer.EditSequence, bgWorker, log);
                             }
                             else
                             {
@@ -221,7 +221,7 @@ namespace QBSync.QuickBooks
 
                                     log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
                                     bgWorker.ReportProgress(0, "Customer Name changed to " + newName);
-                                    functionReturnValue = QBAddCusomter(pCustomer, postFix, bgWorker, log);
+                                    functionReturnValue = QBAddCustomer(pCustomer, postFix, bgWorker, log);
                                     if (!functionReturnValue)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Customer");
@@ -292,7 +292,7 @@ namespace QBSync.QuickBooks
         /// The name is taken from display_as with no postfix. QuickBooks finds the record by ListID
         /// and EditSequence, not by name.
         /// </summary>
-        public bool QBModCusomter(Customer pCustomer, string QBEditSequence, BackgroundWorker bgWorker, MdlTransactionLog log)
+        public bool QBModCustomer(Customer pCustomer, string QBEditSequence, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
             bool functionReturnValue = false;
             try
@@ -616,7 +616,7 @@ namespace QBSync.QuickBooks
         /// This is the sale variant. Unlike the customer overload, it writes the final name and
         /// ListID back onto the sale, and it rethrows exceptions instead of logging them.
         /// </summary>
-        public bool QBAddCusomter(Sale pSale, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
+        public bool QBAddCustomer(Sale pSale, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
             bool functionReturnValue = false;
             try
@@ -787,7 +787,7 @@ namespace QBSync.QuickBooks
 
                                     log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
 
-                                    functionReturnValue = QBAddCusomter(pSale, postFix, bgWorker, log);
+                                    functionReturnValue = QBAddCustomer(pSale, postFix, bgWorker, log);
                                     if (!functionReturnValue)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Customer");
@@ -857,7 +857,7 @@ namespace QBSync.QuickBooks
         /// Adds a bare customer, with only a name and an active flag, by full name. Returns the new
         /// or retried ListID, or an empty string when nothing was added.
         /// </summary>
-        public string QBAddCusomter(string CustomerFullName, int contactId, int customerId, BackgroundWorker bgWorker, MdlTransactionLog log)
+        public string QBAddCustomer(string CustomerFullName, int contactId, int customerId, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
             string returnValue = "";
             try
@@ -957,7 +957,7 @@ namespace QBSync.QuickBooks
 
                                     log.SyncDetail += Environment.NewLine + "Customer Name changed to " + newName;
 
-                                    returnValue = QBAddCusomter(newName, contactId, customerId, bgWorker, log);
+                                    returnValue = QBAddCustomer(newName, contactId, customerId, bgWorker, log);
                                 }
                                 if (string.IsNullOrEmpty(returnValue))
                                 {

@@ -113,7 +113,7 @@ namespace QBSync.QuickBooks
                             // The customer is created from the first sale only. On success the
                             // whole deposit is retried, so any other missing reference is handled
                             // by the next response.
-                            if (obj.QBAddCusomter(pSales[0], "", bgWorker, log))
+                            if (obj.QBAddCustomer(pSales[0], "", bgWorker, log))
                             {
                                 // The recursive call rebuilds the request from pSales. The
                                 // returned TxnID comes from the innermost successful attempt.
@@ -333,7 +333,7 @@ namespace QBSync.QuickBooks
                                 // sent it, equals the quoted name provides the contact and
                                 // customer ids for creating the customer.
                                 dsQBSync.tmpDepositRow customer = (from a in dtDeposit where a.cr > 0 && Common.Truncate(a.display_as.Trim(), 41) == customerName select a).First();
-                                string liastId = objCustomers.QBAddCusomter(customerName, customer.contact_id, customer.customer_id, bgWorker, log);
+                                string liastId = objCustomers.QBAddCustomer(customerName, customer.contact_id, customer.customer_id, bgWorker, log);
                                 if(!string.IsNullOrEmpty(liastId))
                                 {
                                     // The result of the recursive retry becomes this call's
@@ -567,7 +567,7 @@ namespace QBSync.QuickBooks
                         {
                             log.SyncDetail += Environment.NewLine + "Adding Customer... " + strRefNumber;
                             Customers obj = new Customers();
-                            if (obj.QBAddCusomter(pSales[0], "", bgWorker, log))
+                            if (obj.QBAddCustomer(pSales[0], "", bgWorker, log))
                             {
                                 // Retries call UpdateDeposit again, which fetches a fresh
                                 // EditSequence each time.

@@ -225,7 +225,7 @@ namespace QBSync.QuickBooks
                             if (statusMessage.Contains("There is an invalid reference to QuickBooks Customer"))
                             {
                                 log.SyncDetail += Environment.NewLine + "Adding Customer... " + custFullName;
-                                if (clsCustomer.QBAddCusomter(pSales[0], "", bgWorker, log))
+                                if (clsCustomer.QBAddCustomer(pSales[0], "", bgWorker, log))
                                 {
                                     // After the missing customer is created, the whole request is
                                     // rebuilt from pSales and sent again. Each retry can hit the
@@ -648,7 +648,7 @@ namespace QBSync.QuickBooks
                             if (statusMessage.Contains("There is an invalid reference to QuickBooks Customer"))
                             {
                                 log.SyncDetail += Environment.NewLine + "Adding Customer... " + custFullName;
-                                if (clsCustomer.QBAddCusomter(pSales[0], "", bgWorker, log))
+                                if (clsCustomer.QBAddCustomer(pSales[0], "", bgWorker, log))
                                 {
                                     // The retry fetches the EditSequence again, since creating the
                                     // missing entry does not change the receipt.

@@ -42,7 +42,7 @@ public class QuickBooksTests : SyncEnvironment
         new Vendors().QBAddVendor(vendor, "", worker, new MdlTransactionLog());
         Customer customer = service.GetCustomersFromModifiedDateV2(Key, Since, 0, 50).Single(c => c.fin_customer_id == 4);
 
-        new Customers().QBAddCusomter(customer, "", worker, log);
+        new Customers().QBAddCustomer(customer, "", worker, log);
 
         XElement added = Company("CustomerRet").Single();
         Assert.Equal("City Office Supply 4", (string)added.Element("Name"));
@@ -50,7 +50,7 @@ public class QuickBooksTests : SyncEnvironment
         Assert.Equal((string)added.Element("ListID"), (string)Service("Customer").Single(c => (string)c.Element("fin_customer_id") == "4").Element("qb_list_id"));
 
         // Found under the numbered name, the customer is updated, and its receipt refers to it.
-        Assert.True(new Customers().QBAddCusomter(customer, "", worker, new MdlTransactionLog()));
+        Assert.True(new Customers().QBAddCustomer(customer, "", worker, new MdlTransactionLog()));
         List<Sale> receipt = Sales(104);
         receipt.ForEach(s => { s.customer_id = 4; s.display_as = "City Office Supply"; });
         new SalesReceipts().AddSalesReceipt(receipt, worker, log);
@@ -65,7 +65,7 @@ public class QuickBooksTests : SyncEnvironment
         new Vendors().QBAddVendor(vendor, "4", worker, new MdlTransactionLog());
 
         // Vendors hold "City Office Supply" and the retry's "City Office Supply 4": no third try.
-        Assert.Equal("", new Customers().QBAddCusomter("City Office Supply", 0, 4, worker, log));
+        Assert.Equal("", new Customers().QBAddCustomer("City Office Supply", 0, 4, worker, log));
         Assert.Empty(Company("CustomerRet"));
     }
 
@@ -73,7 +73,7 @@ public class QuickBooksTests : SyncEnvironment
     public void ABillsVendorWhoseLongNameACustomerUsesIsAddedUnderANumberedName()
     {
         const string name = "Metro Utilities and Municipal Water Services";
-        new Customers().QBAddCusomter(name, 0, 0, worker, new MdlTransactionLog());
+        new Customers().QBAddCustomer(name, 0, 0, worker, new MdlTransactionLog());
         Bill bill = service.GetBillsFromModifiedDate(Key, Since, 0, 50).First(b => b.vendor_id == 12);
         bill.display_as = name;
 
@@ -202,7 +202,7 @@ public class QuickBooksTests : SyncEnvironment
     [Fact]
     public void CustomersAreExportedToCsvWithInvalidFieldsLeftBlank()
     {
-        new Customers().QBAddCusomter(new Customer
+        new Customers().QBAddCustomer(new Customer
         {
             first_name = "Ahmed", last_name = "Ali", display_as = "Ahmed Ali", status = "ACTIVE", address1 = "12 Elm Street, Apt 4",
             city = "Springfield 9", state = "IL", zipcode = "62701", phone = "call me", email = "ahmed at example.com",
