@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using QBSync.Data;
 using QBSync.QuickBooks;
-using QBSync;
 using QBSync.WebService;
 
 namespace QBSync
@@ -214,7 +213,7 @@ namespace QBSync
         /// </summary>
         private Boolean Sync(DoWorkEventArgs e)
         {
-            Boolean blnIsThereReocrd = false;
+            Boolean blnIsThereRecord = false;
             int intCounter = 0;
             //******************Syncing Bradavo Customer To Quick******************
 
@@ -236,7 +235,7 @@ namespace QBSync
                     bgWorker.ReportProgress(0, "Customer QB Key is not defined in settings, please define it first");
                     bgWorker.CancelAsync();
                     e.Cancel = true;
-                    return blnIsThereReocrd;
+                    return blnIsThereRecord;
                 }
 
                 ///Import Customers to Quickbook
@@ -266,7 +265,7 @@ namespace QBSync
 
                         if (cusArrayCustomer.Length > 0)
                         {
-                            blnIsThereReocrd = true;
+                            blnIsThereRecord = true;
                             intRowIdx = intRowIdx + intFrgtRow;
 
                             foreach (WebService.Customer customer in cusArrayCustomer)
@@ -337,7 +336,7 @@ namespace QBSync
                                 if (bgWorker.CancellationPending)
                                 {
                                     e.Cancel = true;
-                                    return blnIsThereReocrd;
+                                    return blnIsThereRecord;
                                 }
                             }
 
@@ -350,7 +349,7 @@ namespace QBSync
                         if (bgWorker.CancellationPending)
                         {
                             e.Cancel = true;
-                            return blnIsThereReocrd;
+                            return blnIsThereRecord;
                         }
                     }
 
@@ -387,14 +386,14 @@ namespace QBSync
 
                     // Vendors are fetched in a single call with no paging, starting from the
                     // vendor watermark.
-                    WebService.Vendor[] vdrArrayCustomer = MhdVendor.GetVendorsFromModifiedDate(Common.Settings.MasjidKey, vdrLastSync);
+                    WebService.Vendor[] vdrArrayVendor = MhdVendor.GetVendorsFromModifiedDate(Common.Settings.MasjidKey, vdrLastSync);
 
                     intCounter = 0;
                     Boolean blnAddVendorFlag = false;
 
-                    if (vdrArrayCustomer.Length > 0)
+                    if (vdrArrayVendor.Length > 0)
                     {
-                        foreach (WebService.Vendor vendor in vdrArrayCustomer)
+                        foreach (WebService.Vendor vendor in vdrArrayVendor)
                         {
 
                             blnAddVendorFlag = false;
@@ -408,7 +407,7 @@ namespace QBSync
                             vdrLog.BradavoId = Convert.ToString(vendor.vendor_id);
                             vdrLog.IsEdit = false;
                             vdrLog.SyncDetail = "Vendor: " + strVendor;
-                            blnIsThereReocrd = true;
+                            blnIsThereRecord = true;
 
                             //add
                             if (string.IsNullOrEmpty(vendor.qb_list_id))
@@ -442,7 +441,7 @@ namespace QBSync
                             if (bgWorker.CancellationPending)
                             {
                                 e.Cancel = true;
-                                return blnIsThereReocrd;
+                                return blnIsThereRecord;
                             }
                         }
 
@@ -510,7 +509,7 @@ namespace QBSync
 
                         if (salesArray.Length > 0)
                         {
-                            blnIsThereReocrd = true;
+                            blnIsThereRecord = true;
                             intRowIdx = intRowIdx + intFrgtRow;
 
                             // One transaction arrives as several line rows sharing
@@ -551,10 +550,8 @@ namespace QBSync
 
                                 string strTransactionDate = dtTransactionDate.ToString("yyyy-MM-dd");
 
-                                string strDocNumberGeneratedOrDefault = salesDetails[0].reference_number;
-
                                 ///limit only 11 characters
-                                string strDocNumber = Common.Truncate(strDocNumberGeneratedOrDefault.ToString(), 11);
+                                string strDocNumber = Common.Truncate(salesDetails[0].reference_number.ToString(), 11);
 
                                 MdlTransactionLog salesLog = new MdlTransactionLog();
                                 salesLog.TxnType = salesDetails[0].transaction_type;
@@ -575,7 +572,7 @@ namespace QBSync
                                 if (NoneAccountSaleDetail.Count() > 0)
                                 {
                                     MhdSales.UpdateSaleQBTxnID(Common.Settings.MasjidKey, salesDetails[0].transaction_master_id, "", "Account mapping is not defined");
-                                    salesLog.StatusCode = 500;
+                                    salesLog.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                                     salesLog.StatusDesc = "Account mapping is not defined";
                                     salesLog.SyncDetail = salesLog.SyncDetail + System.Environment.NewLine + "Account mapping is not defined";
                                     bgWorker.ReportProgress(0, "Account mapping is not defined");
@@ -628,7 +625,7 @@ namespace QBSync
                                     if (bgWorker.CancellationPending)
                                     {
                                         e.Cancel = true;
-                                        return blnIsThereReocrd;
+                                        return blnIsThereRecord;
                                     }
                                 }
 
@@ -641,7 +638,7 @@ namespace QBSync
                         if (bgWorker.CancellationPending)
                         {
                             e.Cancel = true;
-                            return blnIsThereReocrd;
+                            return blnIsThereRecord;
                         }
                     }
 
@@ -687,7 +684,7 @@ namespace QBSync
                             WebService.Sale[] salesArray = MhdDeposit.GetRelatedSalesFromModifiedDate(Common.Settings.MasjidKey, syncDate, intRowIdx, intFrgtRow);
                             if (salesArray.Length > 0)
                             {
-                                blnIsThereReocrd = true;
+                                blnIsThereRecord = true;
                                 intRowIdx = intRowIdx + intFrgtRow;
 
                                 List<int> intTransactions = salesArray.Select(w => w.transaction_master_id).Distinct().ToList();
@@ -718,10 +715,8 @@ namespace QBSync
 
                                     string strTransactionDate = dtTransactionDate.ToString("yyyy-MM-dd");
 
-                                    string strDocNumberGeneratedOrDefault = salesDetails[0].reference_number;
-
                                     ///limit only 11 characters
-                                    string strDocNumber = Common.Truncate(strDocNumberGeneratedOrDefault.ToString(), 11);
+                                    string strDocNumber = Common.Truncate(salesDetails[0].reference_number.ToString(), 11);
 
                                     MdlTransactionLog salesLog = new MdlTransactionLog();
                                     salesLog.TxnType = salesDetails[0].transaction_type;
@@ -738,7 +733,7 @@ namespace QBSync
                                     if (NoneAccountSaleDetail.Count() > 0)
                                     {
                                         MhdDeposit.UpdateSaleQBTxnID(Common.Settings.MasjidKey, salesDetails[0].transaction_master_id, "", "Account mapping is not defined");
-                                        salesLog.StatusCode = 500;
+                                        salesLog.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                                         salesLog.StatusDesc = "Account mapping is not defined";
                                         salesLog.SyncDetail = salesLog.SyncDetail + System.Environment.NewLine + "Account mapping is not defined";
                                         bgWorker.ReportProgress(0, "Account mapping is not defined");
@@ -787,7 +782,7 @@ namespace QBSync
                                         if (bgWorker.CancellationPending)
                                         {
                                             e.Cancel = true;
-                                            return blnIsThereReocrd;
+                                            return blnIsThereRecord;
                                         }
                                     }
                                 }
@@ -799,7 +794,7 @@ namespace QBSync
                             if (bgWorker.CancellationPending)
                             {
                                 e.Cancel = true;
-                                return blnIsThereReocrd;
+                                return blnIsThereRecord;
                             }
                         }
 
@@ -839,7 +834,7 @@ namespace QBSync
 
                         if (depositArray.Length > 0)
                         {
-                            blnIsThereReocrd = true;
+                            blnIsThereRecord = true;
                             intRowIdx = intRowIdx + intFrgtRow;
                             // Each page is built in a fresh table, so Update adds only that page's
                             // rows to the staging table.
@@ -893,7 +888,7 @@ namespace QBSync
 
                     };
 
-                    Deposits clsDepriot = new Deposits();
+                    Deposits clsDeposit = new Deposits();
 
                     dsDeposit = new dsQBSync();
                     dsDeposit.EnforceConstraints = false;
@@ -943,7 +938,7 @@ namespace QBSync
                                 MhdDeposit.UpdateSaleQBTxnID(Common.Settings.MasjidKey, ddrow.transaction_master_id, "", "Account mapping is not defined");
                             }
                             
-                            depositLog.StatusCode = 500;
+                            depositLog.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                             depositLog.StatusDesc = "Account mapping is not defined";
                             depositLog.SyncDetail = depositLog.SyncDetail + System.Environment.NewLine + "Account mapping is not defined";
                             bgWorker.ReportProgress(0, "Account mapping is not defined");
@@ -957,14 +952,14 @@ namespace QBSync
                             // empty, the whole group is added as a new batch deposit. If it is
                             // already set, nothing is posted and the flag stays false, but the
                             // group is still written to the transaction log.
-                            dsQBSync.tmpDepositRow creditRowDeposit = dsDepositDetail.tmpDeposit.FirstOrDefault(a => a.dr > 0);
+                            dsQBSync.tmpDepositRow debitRowDeposit = dsDepositDetail.tmpDeposit.FirstOrDefault(a => a.dr > 0);
 
-                            if (creditRowDeposit != null)
+                            if (debitRowDeposit != null)
                             {
-                                if (string.IsNullOrEmpty(creditRowDeposit.qb_txn_id))
+                                if (string.IsNullOrEmpty(debitRowDeposit.qb_txn_id))
                                 {
                                     //add new
-                                    blnDepositFlag = clsDepriot.AddBatchDeposit(dsDepositDetail.tmpDeposit, bgWorker, depositLog);
+                                    blnDepositFlag = clsDeposit.AddBatchDeposit(dsDepositDetail.tmpDeposit, bgWorker, depositLog);
                                 }
                             }
                             else
@@ -972,7 +967,7 @@ namespace QBSync
                                 // A group with no line where dr is above zero is never posted. It
                                 // is logged with status 500 so it appears in the transaction
                                 // history.
-                                depositLog.StatusCode = 500;
+                                depositLog.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                                 depositLog.StatusDesc = "Debit lines not exist";
                                 depositLog.SyncDetail = depositLog.SyncDetail + System.Environment.NewLine + "Debit lines not exist";
                                 bgWorker.ReportProgress(0, "Debit lines not exist");
@@ -986,7 +981,7 @@ namespace QBSync
                             if (bgWorker.CancellationPending)
                             {
                                 e.Cancel = true;
-                                return blnIsThereReocrd;
+                                return blnIsThereRecord;
                             }
                         }
                     }
@@ -1018,7 +1013,7 @@ namespace QBSync
 
                         if (billsArray.Length > 0)
                         {
-                            blnIsThereReocrd = true;
+                            blnIsThereRecord = true;
                             intRowIdx = intRowIdx + intFrgtRow;
 
                             List<int> intTransactions = billsArray.Select(w => w.transaction_master_id).Distinct().ToList();
@@ -1030,17 +1025,15 @@ namespace QBSync
 
                                 // For bills, checks and item receipts, display_as holds the vendor
                                 // name shown in the progress text.
-                                string strReferenceNumber = billDetails[0].display_as;
+                                string strVendorName = billDetails[0].display_as;
                                 int intTransactionMasterID = billDetails[0].transaction_master_id;
 
                                 DateTime dtTransactionDate = DateTime.Now;
                                 DateTime.TryParse(billDetails[0].transaction_date, out dtTransactionDate);
                                 if (dtTransactionDate.Equals(DateTime.MinValue)) dtTransactionDate = DateTime.Now;
 
-                                string strDocNumberGeneratedOrDefault = billDetails[0].reference_number;
-
                                 ///limit only 11 characters
-                                string strDocNumber = Common.Truncate(strDocNumberGeneratedOrDefault.ToString(), 11);
+                                string strDocNumber = Common.Truncate(billDetails[0].reference_number.ToString(), 11);
 
                                 //add txn thpe
                                 string strType = (billDetails[0].transaction_type_id == 7 ? "IR" : billDetails[0].transaction_type);
@@ -1048,20 +1041,20 @@ namespace QBSync
                                 // Item receipts (type id 7) are labelled "IR". Every other type
                                 // uses the transaction_type text sent by the service.
                                 bgWorker.ReportProgress(0, "");
-                                bgWorker.ReportProgress(0, strType+" ID: " + strDocNumber + " Vendor: " + strReferenceNumber + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd"));
+                                bgWorker.ReportProgress(0, strType+" ID: " + strDocNumber + " Vendor: " + strVendorName + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd"));
 
                                 MdlTransactionLog billLog = new MdlTransactionLog();
                                 billLog.TxnType = strType;
                                 billLog.BradavoId = Convert.ToString(intTransactionMasterID);
                                 billLog.IsEdit = false;
-                                billLog.SyncDetail = strType+" ID: " + strDocNumber + " Vendor: " + strReferenceNumber + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd");
+                                billLog.SyncDetail = strType+" ID: " + strDocNumber + " Vendor: " + strVendorName + " Date: " + dtTransactionDate.ToString("yyyy-MM-dd");
 
                                 var NoneAccountSaleDetail = from p in billDetails where string.IsNullOrEmpty(p.account_mapping) select p;
 
                                 if (NoneAccountSaleDetail.Count() > 0)
                                 {
                                     MhdBills.UpdateBillQBTxnID(Common.Settings.MasjidKey, billDetails[0].transaction_master_id, "", "Account mapping is not defined");
-                                    billLog.StatusCode = 500;
+                                    billLog.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                                     billLog.StatusDesc = "Account mapping is not defined";
                                     billLog.SyncDetail = billLog.SyncDetail + System.Environment.NewLine + "Account mapping is not defined";
                                     bgWorker.ReportProgress(0, "Account mapping is not defined");
@@ -1136,7 +1129,7 @@ namespace QBSync
                                     if (bgWorker.CancellationPending)
                                     {
                                         e.Cancel = true;
-                                        return blnIsThereReocrd;
+                                        return blnIsThereRecord;
                                     }
                                 }
                             }
@@ -1148,7 +1141,7 @@ namespace QBSync
                         if (bgWorker.CancellationPending)
                         {
                             e.Cancel = true;
-                            return blnIsThereReocrd;
+                            return blnIsThereRecord;
                         }
                     }
 
@@ -1179,7 +1172,7 @@ namespace QBSync
                 // on, so the countdown starts afresh. The timer belongs to the UI thread, so both
                 // run there.
                 this.Invoke(new Action(timer.Stop));
-                blnIsThereReocrd = false;
+                blnIsThereRecord = false;
 
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
@@ -1192,7 +1185,7 @@ namespace QBSync
                 QBSync.QuickBooks.QBConnection.EndQBSession();
             }
 
-            return blnIsThereReocrd;
+            return blnIsThereRecord;
         }
 
         /// <summary>
@@ -1210,11 +1203,11 @@ namespace QBSync
 
             if (dsQBSync.QBConfig.Rows.Count > 0)
             {
-                dsQBSync.QBConfigRow drConfig = (dsQBSync.QBConfigRow)dsQBSync.QBConfig[0];
+                dsQBSync.QBConfigRow drConfig = dsQBSync.QBConfig[0];
                 // Lookup order is: the stored value for the key, then SyncStartDate from settings,
                 // then 2000-01-01. A key that has never been saved therefore starts from the
                 // configured sync start date.
-                dtValue = Convert.ToDateTime((drConfig.IsConfig_valueNull() ? (Common.Settings.IsSyncStartDateNull() ? Convert.ToDateTime("2000-01-01") : Common.Settings.SyncStartDate) : drConfig.Config_value));
+                dtValue = drConfig.IsConfig_valueNull() ? (Common.Settings.IsSyncStartDateNull() ? Convert.ToDateTime("2000-01-01") : Common.Settings.SyncStartDate) : drConfig.Config_value;
             }
             else
             {
