@@ -139,10 +139,10 @@ namespace QBSync.QuickBooks
 
                 string rqBuilder = doc.OuterXml;
 
-                string responce = QBConnection.ProcessRequest(rqBuilder);
+                string response = QBConnection.ProcessRequest(rqBuilder);
 
                 XmlDocument tempDoc = new XmlDocument();
-                tempDoc.LoadXml(responce);
+                tempDoc.LoadXml(response);
                 XmlNodeList nodeList = tempDoc.GetElementsByTagName("CustomerAddRs");
                 if (nodeList.Count == 1)
                 {
@@ -158,7 +158,7 @@ namespace QBSync.QuickBooks
                     {
                         // The log is first set to code 500 with the raw message; the success
                         // branch then overwrites it with 100. Any other outcome keeps 500.
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
 
                         // The code treats status 3100 as the name already being taken, the case
@@ -257,7 +257,7 @@ namespace QBSync.QuickBooks
                                 // sets it to true.
                                 log.QBId = ListID;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 log.StatusDesc = "Customer Added";
                                 log.QBRefNumber = customerDisplayName;
                                 log.SyncDetail += Environment.NewLine + "Customer added Successfully";
@@ -281,7 +281,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
 
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -409,10 +409,10 @@ namespace QBSync.QuickBooks
 
                 string rqBuilder = doc.OuterXml;
 
-                string responce = QBConnection.ProcessRequest(rqBuilder);
+                string response = QBConnection.ProcessRequest(rqBuilder);
 
                 XmlDocument tempDoc = new XmlDocument();
-                tempDoc.LoadXml(responce);
+                tempDoc.LoadXml(response);
                 XmlNodeList nodeList = tempDoc.GetElementsByTagName("CustomerModRs");
                 if (nodeList.Count == 1)
                 {
@@ -426,7 +426,7 @@ namespace QBSync.QuickBooks
                     // returns false.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
 
                         if (Convert.ToInt32(statusCode) == 0)
@@ -441,7 +441,7 @@ namespace QBSync.QuickBooks
 
                                 log.QBId = ListID;
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 log.StatusDesc = "Customer Updated";
                                 log.QBRefNumber = customerDisplayName;
                                 log.SyncDetail += Environment.NewLine + "Customer Updated Successfully";
@@ -464,7 +464,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -504,8 +504,8 @@ namespace QBSync.QuickBooks
 
                 //' Execute the query and obtain a response
 
-                string queryRs = doc.OuterXml;
-                string responseStr = QBConnection.ProcessRequest(queryRs);
+                string queryRq = doc.OuterXml;
+                string responseStr = QBConnection.ProcessRequest(queryRq);
 
                 //' Parse the response XML string into an XmlDocument
                 XmlDocument rspxmldoc = new XmlDocument();
@@ -570,8 +570,8 @@ namespace QBSync.QuickBooks
 
                 //' Execute the query and obtain a response
 
-                string queryRs = doc.OuterXml;
-                string responseStr = QBConnection.ProcessRequest(queryRs);
+                string queryRq = doc.OuterXml;
+                string responseStr = QBConnection.ProcessRequest(queryRq);
 
                 //' Parse the response XML string into an XmlDocument
                 XmlDocument rspxmldoc = new XmlDocument();
@@ -722,10 +722,10 @@ namespace QBSync.QuickBooks
 
                 string rqBuilder = doc.OuterXml;
 
-                string responce = QBConnection.ProcessRequest(rqBuilder);
+                string response = QBConnection.ProcessRequest(rqBuilder);
 
                 XmlDocument tempDoc = new XmlDocument();
-                tempDoc.LoadXml(responce);
+                tempDoc.LoadXml(response);
                 XmlNodeList nodeList = tempDoc.GetElementsByTagName("CustomerAddRs");
                 if (nodeList.Count == 1)
                 {
@@ -837,7 +837,7 @@ namespace QBSync.QuickBooks
                         {
                             // Non-zero, non-3100 codes record 500 and the message, and return
                             // false. Success here does not set a log status code.
-                            log.StatusCode = 500;
+                            log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                             log.StatusDesc = statusMessage;
                             log.SyncDetail += Environment.NewLine + statusMessage;
                             bgWorker.ReportProgress(0, "Error! Adding in Customer");
@@ -888,10 +888,10 @@ namespace QBSync.QuickBooks
 
                 string rqBuilder = doc.OuterXml;
 
-                string responce = QBConnection.ProcessRequest(rqBuilder);
+                string response = QBConnection.ProcessRequest(rqBuilder);
 
                 XmlDocument tempDoc = new XmlDocument();
-                tempDoc.LoadXml(responce);
+                tempDoc.LoadXml(response);
                 XmlNodeList nodeList = tempDoc.GetElementsByTagName("CustomerAddRs");
                 if (nodeList.Count == 1)
                 {
@@ -1015,8 +1015,8 @@ namespace QBSync.QuickBooks
 
                 //' Execute the query and obtain a response
 
-                string queryRs = doc.OuterXml;
-                string responseStr = QBConnection.ProcessRequest(queryRs);
+                string queryRq = doc.OuterXml;
+                string responseStr = QBConnection.ProcessRequest(queryRq);
 
                 //' Parse the response XML string into an XmlDocument
                 XmlDocument rspxmldoc = new XmlDocument();

@@ -22,7 +22,7 @@ namespace QBSync.QuickBooks
         /// </summary>
         public bool QBAddVendor(WebService.Vendor pVendor, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
-            bool flag = false;
+            bool blnSuccess = false;
             try
             {
                 string strVendorName = pVendor.display_as;
@@ -63,12 +63,10 @@ namespace QBSync.QuickBooks
 
                 // The first billing address line always repeats the vendor name, so the street
                 // lines shift down to Addr2 and Addr3.
-                string strAddress1 = strVendorName;
-
                 XmlElement BillingAddress = xmldoc.CreateElement("VendorAddress");
                 VendorAdd.AppendChild(BillingAddress);
 
-                BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr1", Common.Truncate(strAddress1, 41)));
+                BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr1", Common.Truncate(strVendorName, 41)));
                 if (!string.IsNullOrEmpty(pVendor.address1)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr2", Common.Truncate(pVendor.address1, 41)));
                 if (!string.IsNullOrEmpty(pVendor.address2)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr3", Common.Truncate(pVendor.address2, 41)));
                 if (!string.IsNullOrEmpty(pVendor.city)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "City", Common.Truncate(pVendor.city, 31)));
@@ -109,7 +107,7 @@ namespace QBSync.QuickBooks
                     {
                         // The log starts out as an error with the returned message. Only the
                         // success path below overwrites it with 100.
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
 
                         // Status 3100 is treated as a duplicate name. The lookup uses the same
@@ -126,11 +124,11 @@ namespace QBSync.QuickBooks
                                 bgWorker.ReportProgress(0, "Vendor Name already used in QuickBooks, Updating its Id....");
                                 BradavoCustom BradavoObj = new BradavoCustom();
                                 BradavoObj.UpdateVendorQBListID(Common.Settings.MasjidKey, pVendor.vendor_id, objVendor.ListID);
-                                flag = true;
+                                blnSuccess = true;
                                 // qb_list_id must be set before QBModVendor runs, because that
                                 // method sends it as the ListID of the vendor to modify.
                                 pVendor.qb_list_id = objVendor.ListID;
-                                // The result of the modify call is not used here. flag stays true
+                                // The result of the modify call is not used here. blnSuccess stays true
                                 // even if the update fails, but the log and progress messages
                                 // still show that update's outcome.
                                 QBModVendor(pVendor, objVendor.EditSequence, bgWorker, log);
@@ -153,8 +151,8 @@ namespace QBSync.QuickBooks
                                     bgWorker.ReportProgress(0, "Vendor Name changed to " + strNewVendorName);
                                     // A single retry with vendor_id as the postfix. Its result
                                     // becomes this call's result.
-                                    flag = this.QBAddVendor(pVendor, pVendor.vendor_id.ToString(), bgWorker, log);
-                                    if (!flag)
+                                    blnSuccess = this.QBAddVendor(pVendor, pVendor.vendor_id.ToString(), bgWorker, log);
+                                    if (!blnSuccess)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Vendor");
                                     }
@@ -188,7 +186,7 @@ namespace QBSync.QuickBooks
                                 BradavoObj.UpdateVendorQBListID(Common.Settings.MasjidKey, pVendor.vendor_id, ListID);         
                                 log.QBId = ListID;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 log.StatusDesc = "Vendor Added";
                                 // The reference number is the name that was sent, not the name
                                 // returned in the response.
@@ -196,7 +194,7 @@ namespace QBSync.QuickBooks
                                 log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor added Successfully";
                                 bgWorker.ReportProgress(0, "Vendor added Successfully");
 
-                                flag = true;
+                                blnSuccess = true;
                             }
                         }
                         else
@@ -204,12 +202,12 @@ namespace QBSync.QuickBooks
                             log.SyncDetail = log.SyncDetail + Environment.NewLine + statusMessage;
                             bgWorker.ReportProgress(0, statusMessage);
 
-                            flag = false;
+                            blnSuccess = false;
                         }
                     }
                 }
 
-                return flag;
+                return blnSuccess;
             }
             catch (Exception ex)
             {
@@ -219,12 +217,12 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
 
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + ex.Message;
 
             }
-            return flag;
+            return blnSuccess;
         }
 
         /// <summary>
@@ -234,7 +232,7 @@ namespace QBSync.QuickBooks
         /// </summary>
         public bool QBModVendor(WebService.Vendor pVendor, string QBEditSequence, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
-            bool flag = false;
+            bool blnSuccess = false;
             try
             {
                 string strVendorName = pVendor.display_as;
@@ -266,12 +264,10 @@ namespace QBSync.QuickBooks
                 if (!string.IsNullOrEmpty(pVendor.first_name)) VendorMod.AppendChild(MakeSimpleElem(xmldoc, "FirstName", Common.Truncate(pVendor.first_name, 25)));
                 if (!string.IsNullOrEmpty(pVendor.last_name)) VendorMod.AppendChild(MakeSimpleElem(xmldoc, "LastName", Common.Truncate(pVendor.last_name, 25)));
 
-                string strAddress1 = strVendorName;
-
                 XmlElement BillingAddress = xmldoc.CreateElement("VendorAddress");
                 VendorMod.AppendChild(BillingAddress);
 
-                BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr1", Common.Truncate(strAddress1, 41)));
+                BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr1", Common.Truncate(strVendorName, 41)));
                 if (!string.IsNullOrEmpty(pVendor.address1)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr2", Common.Truncate(pVendor.address1, 41)));
                 if (!string.IsNullOrEmpty(pVendor.address2)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "Addr3", Common.Truncate(pVendor.address2, 41)));
                 if (!string.IsNullOrEmpty(pVendor.city)) BillingAddress.AppendChild(MakeSimpleElem(xmldoc, "City", Common.Truncate(pVendor.city, 31)));
@@ -308,7 +304,7 @@ namespace QBSync.QuickBooks
                     // leaves the log untouched.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
 
                         if (Convert.ToInt32(statusCode) == 0)
@@ -324,7 +320,7 @@ namespace QBSync.QuickBooks
 
                                 log.QBId = ListID;
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 log.StatusDesc = "Vendor Updated";
                                 // Unlike the add path, the reference number here is the name
                                 // returned in the response.
@@ -332,7 +328,7 @@ namespace QBSync.QuickBooks
                                 log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Updated Successfully";
                                 bgWorker.ReportProgress(0, "Vendor Updated Successfully");
 
-                                flag = true;
+                                blnSuccess = true;
                             }
                         }
                         else
@@ -340,12 +336,12 @@ namespace QBSync.QuickBooks
                             log.SyncDetail = log.SyncDetail + Environment.NewLine + statusMessage;
                             bgWorker.ReportProgress(0, statusMessage);
 
-                            flag = false;
+                            blnSuccess = false;
                         }
                     }
                 }
 
-                return flag;
+                return blnSuccess;
             }
             catch (Exception ex)
             {
@@ -353,12 +349,12 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
 
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + ex.Message;
             }
 
-            return flag;
+            return blnSuccess;
         }
 
         /// <summary>
@@ -501,7 +497,7 @@ namespace QBSync.QuickBooks
         /// </summary>
         public bool QBAddVendor( WebService.Bill pBill, string pNamePostFix, BackgroundWorker bgWorker, MdlTransactionLog log)
         {
-            bool flag = false;
+            bool blnSuccess = false;
             try
             {
                 // The name rule is the same as the vendor overload: display_as is cut to leave
@@ -581,7 +577,7 @@ namespace QBSync.QuickBooks
                                 log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Name already used in QuickBooks, Updating its Id";
                                 BradavoCustom BradavoObj = new BradavoCustom();
                                 BradavoObj.UpdateVendorQBListID(Common.Settings.MasjidKey, pBill.vendor_id, objVendor.ListID);
-                                flag = true;
+                                blnSuccess = true;
                                 // display_as is replaced with the truncated name so that later
                                 // requests refer to the vendor by the exact name that exists.
                                 pBill.display_as = strVendorName;
@@ -599,8 +595,8 @@ namespace QBSync.QuickBooks
                                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Name changed to " + strNewVendorName;
                                     // A single retry with vendor_id as the postfix. Its result
                                     // becomes this call's result.
-                                    flag = this.QBAddVendor(pBill, pBill.vendor_id.ToString(), bgWorker, log);
-                                    if (!flag)
+                                    blnSuccess = this.QBAddVendor(pBill, pBill.vendor_id.ToString(), bgWorker, log);
+                                    if (!blnSuccess)
                                     {
                                         bgWorker.ReportProgress(0, "Error! Adding in Vendor");
                                         log.SyncDetail = log.SyncDetail + Environment.NewLine + "Error! Adding in Vendor";
@@ -632,7 +628,7 @@ namespace QBSync.QuickBooks
 
                                 BradavoCustom BradavoObj = new BradavoCustom();
                                 BradavoObj.UpdateVendorQBListID(Common.Settings.MasjidKey, pBill.vendor_id, ListID);
-                                flag = true;
+                                blnSuccess = true;
 
                                 log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor added Successfully";
                             }
@@ -642,7 +638,7 @@ namespace QBSync.QuickBooks
                             // Error status and description are only set for non-zero codes other
                             // than 3100. A successful add in this overload leaves StatusCode as it
                             // was.
-                            log.StatusCode = 500;
+                            log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                             log.StatusDesc = statusMessage;
                             log.SyncDetail = log.SyncDetail + Environment.NewLine + statusMessage;
                             bgWorker.ReportProgress(0, "Error! Adding in Vendor");
@@ -651,7 +647,7 @@ namespace QBSync.QuickBooks
                     }
                 }
 
-                return flag;
+                return blnSuccess;
             }
             catch (Exception ex)
             {                
