@@ -36,12 +36,12 @@ namespace QBSync.QuickBooks
                 // The first sale's display_as is used as the payer name on every line. It is
                 // trimmed and cut to 41 characters. A blank name aborts with an empty id before
                 // anything is sent.
-                string strRefNumber = pSales[0].display_as;
-                strRefNumber = Common.Truncate(strRefNumber.Trim(), 41);
-                if (string.IsNullOrEmpty(strRefNumber))
+                string strPayerName = pSales[0].display_as;
+                strPayerName = Common.Truncate(strPayerName.Trim(), 41);
+                if (string.IsNullOrEmpty(strPayerName))
                     return "";
                 else
-                    strRefNumber = Common.Truncate(strRefNumber, 41).Trim();
+                    strPayerName = Common.Truncate(strPayerName, 41).Trim();
                 // A null transaction_date falls back to the current time. The date is sent as
                 // yyyy-MM-dd, so the time of day is dropped.
                 DateTime transDate = Convert.ToDateTime(pSales[0].transaction_date == null ? DateTime.Now.ToString() : pSales[0].transaction_date);
@@ -77,7 +77,7 @@ namespace QBSync.QuickBooks
                         }
                         else
                         {
-                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineAdd", "", strRefNumber, accountName, memo, checkNumber, paymentMethod, amount, className));
+                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineAdd", "", strPayerName, accountName, memo, checkNumber, paymentMethod, amount, className));
                         }
                     }
                 }
@@ -108,12 +108,12 @@ namespace QBSync.QuickBooks
                     {
                         if (statusMessage.Contains("There is an invalid reference to QuickBooks DepositLineItem Entity"))
                         {
-                            log.SyncDetail += Environment.NewLine + "Adding Customer... " + strRefNumber;
-                            Customers obj = new Customers();
+                            log.SyncDetail += Environment.NewLine + "Adding Customer... " + strPayerName;
+                            Customers objCustomers = new Customers();
                             // The customer is created from the first sale only. On success the
                             // whole deposit is retried, so any other missing reference is handled
                             // by the next response.
-                            if (obj.QBAddCustomer(pSales[0], "", bgWorker, log))
+                            if (objCustomers.QBAddCustomer(pSales[0], "", bgWorker, log))
                             {
                                 // The recursive call rebuilds the request from pSales. The
                                 // returned TxnID comes from the innermost successful attempt.
@@ -139,13 +139,13 @@ namespace QBSync.QuickBooks
                                 {
                                     accountType = Common.GetAccountType(objAccType.account_subtype, objAccType.account_type, objAccType.account_head);
                                 }
-                                string accountName1 = accountName;
+                                string strSubAcc = accountName;
                                 // A full account name is split on ':' into the leaf and its parent
                                 // path. "Income:Donations:Zakat" gives the leaf "Zakat" and the
                                 // parent "Income:Donations". A name with no colon has an empty
                                 // parent.
                                 string[] arrSubAcc = accountName.Split(':');
-                                if (arrSubAcc.Count() > 1) accountName1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubAcc = arrSubAcc[arrSubAcc.Length - 1];
                                 string strParentAcc = "";
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
@@ -154,7 +154,7 @@ namespace QBSync.QuickBooks
                                         strParentAcc = strParentAcc + ":" + arrSubAcc[i];
                                 }
                                 Accounts acc = new Accounts();
-                                if (acc.AddAccount(accountName1, strParentAcc, accountType, bgWorker, log)) TxnID = AddDeposit(pSales, bgWorker, log);
+                                if (acc.AddAccount(strSubAcc, strParentAcc, accountType, bgWorker, log)) TxnID = AddDeposit(pSales, bgWorker, log);
                             }
                         }
                         else if (statusMessage.Contains("There is an invalid reference to QuickBooks PaymentMethod"))
@@ -163,8 +163,8 @@ namespace QBSync.QuickBooks
                             if (arrStr.Count() > 1)
                             {
                                 string itemName = arrStr[1];
-                                General obj = new General();
-                                if (obj.AddPaymentMethod(itemName)) TxnID = AddDeposit(pSales, bgWorker, log);
+                                General objGeneral = new General();
+                                if (objGeneral.AddPaymentMethod(itemName)) TxnID = AddDeposit(pSales, bgWorker, log);
                             }
                         }
                         else if (statusMessage.Contains("There is an invalid reference to QuickBooks Class"))
@@ -174,21 +174,21 @@ namespace QBSync.QuickBooks
                             {
 
                                 string className = arrStr[1];
-                                General obj = new General();
+                                General objGeneral = new General();
                                 log.SyncDetail += Environment.NewLine + "Adding Class... " + className;
-                                string className1 = className, strParentClass = "";
+                                string strSubClass = className, strParentClass = "";
                                 // The class name is split the same way as account names to get its
                                 // parent path. "Programs:Youth:Camp" gives the parent
                                 // "Programs:Youth".
                                 string[] arrSubAcc = className.Split(':');
-                                if (arrSubAcc.Count() > 1) className1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubClass = arrSubAcc[arrSubAcc.Length - 1];
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
                                     if (string.IsNullOrEmpty(strParentClass)) strParentClass = arrSubAcc[i];
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className1, strParentClass))
+                                if (objGeneral.AddClass(strSubClass, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     TxnID = AddDeposit(pSales, bgWorker, log);
@@ -282,8 +282,8 @@ namespace QBSync.QuickBooks
                         }
                         // Unlike the single-sale path, each line carries its own payer name from
                         // its row, cut to 41 characters.
-                        string refNumber = sale.display_as;
-                        refNumber = Common.Truncate(refNumber.Trim(), 41);
+                        string payerName = sale.display_as;
+                        payerName = Common.Truncate(payerName.Trim(), 41);
                         string accountName = sale.account_mapping == null ? "" : sale.account_mapping;
                         string memo = string.IsNullOrEmpty(sale.memo_of_detail) ? "" : sale.memo_of_detail;
                         string checkNumber = string.IsNullOrEmpty(sale.other_reference_of_detail) ? "" : sale.other_reference_of_detail;
@@ -296,7 +296,7 @@ namespace QBSync.QuickBooks
                         }
                         else
                         {
-                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineAdd", customerId, refNumber, accountName, memo, checkNumber, paymentMethod, amount, className));
+                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineAdd", customerId, payerName, accountName, memo, checkNumber, paymentMethod, amount, className));
                         }
                     }
                 }
@@ -320,7 +320,7 @@ namespace QBSync.QuickBooks
                     {
                         // The log is marked 500 before the missing item is created. A successful
                         // retry overwrites it with 100.
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         if (statusMessage.Contains("There is an invalid reference to QuickBooks DepositLineItem Entity"))
                         {
@@ -333,8 +333,8 @@ namespace QBSync.QuickBooks
                                 // sent it, equals the quoted name provides the contact and
                                 // customer ids for creating the customer.
                                 dsQBSync.tmpDepositRow customer = (from a in dtDeposit where a.cr > 0 && Common.Truncate(a.display_as.Trim(), 41) == customerName select a).First();
-                                string liastId = objCustomers.QBAddCustomer(customerName, customer.contact_id, customer.customer_id, bgWorker, log);
-                                if(!string.IsNullOrEmpty(liastId))
+                                string listId = objCustomers.QBAddCustomer(customerName, customer.contact_id, customer.customer_id, bgWorker, log);
+                                if(!string.IsNullOrEmpty(listId))
                                 {
                                     // The result of the recursive retry becomes this call's
                                     // result. If creating the missing item fails, false is
@@ -355,9 +355,9 @@ namespace QBSync.QuickBooks
                                 {
                                     accountType = Common.GetAccountType(objAccType.account_subtype, objAccType.account_type, objAccType.account_head);
                                 }
-                                string accountName1 = accountName;
+                                string strSubAcc = accountName;
                                 string[] arrSubAcc = accountName.Split(':');
-                                if (arrSubAcc.Count() > 1) accountName1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubAcc = arrSubAcc[arrSubAcc.Length - 1];
                                 string strParentAcc = "";
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
@@ -367,7 +367,7 @@ namespace QBSync.QuickBooks
                                 }
                                 log.SyncDetail += Environment.NewLine + "Adding DepositToAccount... " + accountName;
                                 Accounts acc = new Accounts();
-                                if (acc.AddAccount(accountName1, strParentAcc, accountType, bgWorker, log)) result = AddBatchDeposit(dtDeposit, bgWorker, log);
+                                if (acc.AddAccount(strSubAcc, strParentAcc, accountType, bgWorker, log)) result = AddBatchDeposit(dtDeposit, bgWorker, log);
                             }
                         }
                         else if (statusMessage.Contains("There is an invalid reference to QuickBooks PaymentMethod"))
@@ -377,8 +377,8 @@ namespace QBSync.QuickBooks
                             {
                                 string itemName = arrStr[1];
                                 log.SyncDetail += Environment.NewLine + "Adding PaymentMethod... " + itemName;
-                                General obj = new General();
-                                if (obj.AddPaymentMethod(itemName))
+                                General objGeneral = new General();
+                                if (objGeneral.AddPaymentMethod(itemName))
                                 {
                                     log.SyncDetail += Environment.NewLine + "PaymentMethod added Successfully";
                                     result = AddBatchDeposit(dtDeposit, bgWorker, log);
@@ -391,18 +391,18 @@ namespace QBSync.QuickBooks
                             if (arrStr.Count() > 1)
                             {
                                 string className = arrStr[1];
-                                General obj = new General();
+                                General objGeneral = new General();
                                 log.SyncDetail += Environment.NewLine + "Adding Class... " + className;
-                                string className1 = className, strParentClass = "";
+                                string strSubClass = className, strParentClass = "";
                                 string[] arrSubAcc = className.Split(':');
-                                if (arrSubAcc.Count() > 1) className1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubClass = arrSubAcc[arrSubAcc.Length - 1];
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
                                     if (string.IsNullOrEmpty(strParentClass)) strParentClass = arrSubAcc[i];
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className1, strParentClass))
+                                if (objGeneral.AddClass(strSubClass, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     result = AddBatchDeposit(dtDeposit, bgWorker, log);
@@ -443,7 +443,7 @@ namespace QBSync.QuickBooks
                             bgWorker.ReportProgress(0, "Deposit Entry added Successfully");
                             log.QBId = transSaleID;
                             log.IsEdit = false;
-                            log.StatusCode = 100;
+                            log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                             result = true;
                             return result;
                         }
@@ -463,7 +463,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, Ex.Message);
                 Common.ApplicationLog(Ex.Message, Ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = Ex.Message;
                 log.SyncDetail += Environment.NewLine + Ex.Message;
             }
@@ -498,12 +498,12 @@ namespace QBSync.QuickBooks
                 XmlElement qbTxnAdd = inputXMLDoc.CreateElement("DepositMod");
                 qbTxnAddRq.AppendChild(qbTxnAdd);
 
-                string strRefNumber = pSales[0].display_as;
-                strRefNumber = Common.Truncate(strRefNumber.Trim(), 41);
-                if (string.IsNullOrEmpty(strRefNumber))
+                string strPayerName = pSales[0].display_as;
+                strPayerName = Common.Truncate(strPayerName.Trim(), 41);
+                if (string.IsNullOrEmpty(strPayerName))
                     return "";
                 else
-                    strRefNumber = Common.Truncate(strRefNumber, 41).Trim();
+                    strPayerName = Common.Truncate(strPayerName, 41).Trim();
                 // TxnID and EditSequence must come first inside DepositMod, ahead of TxnDate, to
                 // satisfy the schema order.
                 qbTxnAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnID", pSales[0].qb_txn_id));
@@ -540,7 +540,7 @@ namespace QBSync.QuickBooks
                             // Lines are sent as DepositLineMod with TxnLineID -1. Under qbXML
                             // modify rules, sending a line list replaces the deposit's existing
                             // lines with these.
-                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineMod", "", strRefNumber, accountName, memo, checkNumber, paymentMethod, amount, className));
+                            qbTxnAdd.AppendChild(AddDepositLine(inputXMLDoc, "DepositLineMod", "", strPayerName, accountName, memo, checkNumber, paymentMethod, amount, className));
                         }
                     }
                 }
@@ -565,9 +565,9 @@ namespace QBSync.QuickBooks
                     {
                         if (statusMessage.Contains("There is an invalid reference to QuickBooks DepositLineItem Entity"))
                         {
-                            log.SyncDetail += Environment.NewLine + "Adding Customer... " + strRefNumber;
-                            Customers obj = new Customers();
-                            if (obj.QBAddCustomer(pSales[0], "", bgWorker, log))
+                            log.SyncDetail += Environment.NewLine + "Adding Customer... " + strPayerName;
+                            Customers objCustomers = new Customers();
+                            if (objCustomers.QBAddCustomer(pSales[0], "", bgWorker, log))
                             {
                                 // Retries call UpdateDeposit again, which fetches a fresh
                                 // EditSequence each time.
@@ -586,9 +586,9 @@ namespace QBSync.QuickBooks
                                 {
                                     accountType = Common.GetAccountType(objAccType.account_subtype, objAccType.account_type, objAccType.account_head);
                                 }
-                                string accountName1 = accountName;
+                                string strSubAcc = accountName;
                                 string[] arrSubAcc = accountName.Split(':');
-                                if (arrSubAcc.Count() > 1) accountName1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubAcc = arrSubAcc[arrSubAcc.Length - 1];
                                 string strParentAcc = "";
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
@@ -597,7 +597,7 @@ namespace QBSync.QuickBooks
                                         strParentAcc = strParentAcc + ":" + arrSubAcc[i];
                                 }
                                 Accounts acc = new Accounts();
-                                if (acc.AddAccount(accountName1, strParentAcc, accountType, bgWorker, log)) TxnID = UpdateDeposit(pSales, bgWorker, log);
+                                if (acc.AddAccount(strSubAcc, strParentAcc, accountType, bgWorker, log)) TxnID = UpdateDeposit(pSales, bgWorker, log);
                             }
                         }
                         else if (statusMessage.Contains("There is an invalid reference to QuickBooks PaymentMethod"))
@@ -606,8 +606,8 @@ namespace QBSync.QuickBooks
                             if (arrStr.Count() > 1)
                             {
                                 string itemName = arrStr[1];
-                                General obj = new General();
-                                if (obj.AddPaymentMethod(itemName)) TxnID = UpdateDeposit(pSales, bgWorker, log);
+                                General objGeneral = new General();
+                                if (objGeneral.AddPaymentMethod(itemName)) TxnID = UpdateDeposit(pSales, bgWorker, log);
                             }
                         }
                         else if (statusMessage.Contains("There is an invalid reference to QuickBooks Class"))
@@ -617,18 +617,18 @@ namespace QBSync.QuickBooks
                             {
 
                                 string className = arrStr[1];
-                                General obj = new General();
+                                General objGeneral = new General();
                                 log.SyncDetail += Environment.NewLine + "Adding Class... " + className;
-                                string className1 = className, strParentClass = "";
+                                string strSubClass = className, strParentClass = "";
                                 string[] arrSubAcc = className.Split(':');
-                                if (arrSubAcc.Count() > 1) className1 = arrSubAcc[arrSubAcc.Length - 1];
+                                if (arrSubAcc.Count() > 1) strSubClass = arrSubAcc[arrSubAcc.Length - 1];
                                 for (int i = 0; i < arrSubAcc.Length - 1; i++)
                                 {
                                     if (string.IsNullOrEmpty(strParentClass)) strParentClass = arrSubAcc[i];
                                     else
                                         strParentClass = strParentClass + ":" + arrSubAcc[i];
                                 }
-                                if (obj.AddClass(className1, strParentClass))
+                                if (objGeneral.AddClass(strSubClass, strParentClass))
                                 {
                                     log.SyncDetail += Environment.NewLine + "Class added Successfully";
                                     TxnID = UpdateDeposit(pSales, bgWorker, log);

@@ -98,7 +98,7 @@ namespace QBSync.QuickBooks
                     // codes fall through with the log untouched, and the method returns false.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         if (statusCode == "3140")
                         {
@@ -190,7 +190,7 @@ namespace QBSync.QuickBooks
 
                                 log.QBId = txnID;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 bRet = true;
                                 break;
                             }
@@ -213,7 +213,7 @@ namespace QBSync.QuickBooks
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
                 // 600 marks an exception raised in this code, as opposed to 500 for an error
                 // reported by the ledger.
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -239,7 +239,7 @@ namespace QBSync.QuickBooks
 
                 if (string.IsNullOrEmpty(EditSequence))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Record not found in QuickBooks";
                     log.SyncDetail += Environment.NewLine + "Record '" + pSales[0].qb_txn_id + "' not found in QuickBooks";
                     bgWorker.ReportProgress(0, "Record not found in QuickBooks");
@@ -319,7 +319,7 @@ namespace QBSync.QuickBooks
                     string statusMessage = rsAttributes.GetNamedItem("statusMessage").Value;
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         if (statusCode == "3140")
                         {
@@ -380,7 +380,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnID;
                                 // IsEdit tells the log this was an update rather than an add.
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 bRet = true;
                                 break;
                             }
@@ -399,7 +399,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -477,9 +477,9 @@ namespace QBSync.QuickBooks
         /// </summary>
         XmlElement MakeSimpleElem(XmlDocument doc, String tagName, String tagVal)
         {
-            XmlElement DataExtRetName = doc.CreateElement(tagName);
-            DataExtRetName.InnerText = tagVal;
-            return DataExtRetName;
+            XmlElement elem = doc.CreateElement(tagName);
+            elem.InnerText = tagVal;
+            return elem;
         }
 
         #endregion

@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Globalization;
 using QBSync.WebService;
-using QBSync.QuickBooks;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -43,7 +42,7 @@ namespace QBSync.QuickBooks
                 // receipt is refused before anything is sent.
                 if (string.IsNullOrEmpty(custFullName))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Customer Name is empty";
                     log.SyncDetail += Environment.NewLine + "Customer Name is empty";
                     bgWorker.ReportProgress(0, "Customer Name is empty");
@@ -57,8 +56,8 @@ namespace QBSync.QuickBooks
                     // The stored customer ListID is used only if the customer still exists in
                     // QuickBooks. Otherwise the reference falls back to the name, so a customer
                     // deleted in QuickBooks is matched or recreated by name.
-                    string listID = clsCustomer.GetCustomerEditSequence(pSales[0].qb_customer_id);
-                    if (!string.IsNullOrEmpty(listID))
+                    string customerEditSequence = clsCustomer.GetCustomerEditSequence(pSales[0].qb_customer_id);
+                    if (!string.IsNullOrEmpty(customerEditSequence))
                         customerRef.AppendChild(MakeSimpleElem(xmldoc, "ListID", pSales[0].qb_customer_id));
                     else
                         customerRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", custFullName));
@@ -80,11 +79,10 @@ namespace QBSync.QuickBooks
                 DateTime.TryParse(pSales[0].transaction_date, out dteTxnDate);
                 if (dteTxnDate.Equals(DateTime.MinValue)) dteTxnDate = DateTime.Now;
                 salesReceiptAdd.AppendChild(MakeSimpleElem(xmldoc, "TxnDate", dteTxnDate.ToString("yyyy-MM-dd")));
-                var strRefNumber = pSales[0].reference_number;
                 // RefNumber is cut to 11 characters. For "INV-2023-000123" only "INV-2023-00" is
                 // sent.
-                string memo = Common.Truncate(pSales[0].reference_number.ToString(), 11);
-                salesReceiptAdd.AppendChild(MakeSimpleElem(xmldoc, "RefNumber", memo));
+                string refNumber = Common.Truncate(pSales[0].reference_number.ToString(), 11);
+                salesReceiptAdd.AppendChild(MakeSimpleElem(xmldoc, "RefNumber", refNumber));
 
 
                 XmlElement billAddress = xmldoc.CreateElement("BillAddress");
@@ -136,7 +134,6 @@ namespace QBSync.QuickBooks
                 if (!string.IsNullOrEmpty(pSales[0].other_reference_of_detail))
                     salesReceiptAdd.AppendChild(MakeSimpleElem(xmldoc, "CheckNumber", Common.Truncate(pSales[0].other_reference_of_detail, 25)));
 
-                var paymentMethod = pSales[0].payment_method;
                 var PaymentMethod = Common.GetPaymentMethod(pSales[0].payment_method);
                 if (!string.IsNullOrEmpty(PaymentMethod))
                 {
@@ -156,7 +153,7 @@ namespace QBSync.QuickBooks
                     depositToAccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", debitSale.account_mapping));
                 }
 
-                Boolean IsCreditLinesExits = false;
+                Boolean IsCreditLinesExist = false;
                 //	* Credit rows
                 foreach (Sale objSale in pSales)
                 {
@@ -168,7 +165,6 @@ namespace QBSync.QuickBooks
                         lineAccountName = Common.Truncate(string.IsNullOrEmpty(objSale.account_name) ? "" : objSale.account_name, 31).Trim();
                         var lineDescription = string.IsNullOrEmpty(objSale.memo_of_detail) ? "" : objSale.memo_of_detail;
                         var amount = objSale.cr;
-                        double qty = objSale.cr;
                         double unitprice = 0;
                         string lineTaxCode = "";
 
@@ -178,7 +174,7 @@ namespace QBSync.QuickBooks
                         {
                             continue;
                         }
-                        IsCreditLinesExits = true;
+                        IsCreditLinesExist = true;
                         // unitprice is 0 and is passed as Quantity, so no Quantity element is
                         // written. The credit amount goes out as the line Amount.
                         salesReceiptAdd.AppendChild(AddSalesReceiptLine(xmldoc, "SalesReceiptLineAdd", lineAccountName, lineDescription, unitprice, amount, false, false, lineTaxCode));
@@ -187,9 +183,9 @@ namespace QBSync.QuickBooks
 
                 // At least one line is needed, so the receipt is refused here instead of sending a
                 // receipt with no lines.
-                if (!IsCreditLinesExits)
+                if (!IsCreditLinesExist)
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines in Sales Receipt";
                     log.SyncDetail += Environment.NewLine + "There are no credit lines in Sales Receipt";
                     bgWorker.ReportProgress(0, "There are no credit lines in Sales Receipt");
@@ -215,7 +211,7 @@ namespace QBSync.QuickBooks
                     // false, even though QuickBooks may still have saved the receipt.
                     if (!(Convert.ToInt32(statusCode) < 0))
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         // Status 3140 is the QuickBooks code for an invalid reference. Only the
                         // reference kinds named below are created and retried. Any other 3140
@@ -428,7 +424,7 @@ namespace QBSync.QuickBooks
                                 // refusals and QuickBooks errors, and 600 for exceptions.
                                 log.QBId = txnID;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 IsRecordAdded = true;
                                 return IsRecordAdded;
                             }
@@ -447,7 +443,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -469,7 +465,7 @@ namespace QBSync.QuickBooks
                 string editSequence = GetSalesReceiptEditSequence(pSales[0].qb_txn_id);
                 if (string.IsNullOrEmpty(editSequence))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Record not found in QuickBooks";
                     log.SyncDetail += Environment.NewLine + "SR Record '" + pSales[0].qb_txn_id + "' not found in QuickBooks";
                     bgWorker.ReportProgress(0, "Record not found in QuickBooks");
@@ -500,8 +496,8 @@ namespace QBSync.QuickBooks
                 salesReceiptMod.AppendChild(customerRef);
                 if (!string.IsNullOrEmpty(pSales[0].qb_customer_id))
                 {
-                    string listID = clsCustomer.GetCustomerEditSequence(pSales[0].qb_customer_id);
-                    if (!string.IsNullOrEmpty(listID))
+                    string customerEditSequence = clsCustomer.GetCustomerEditSequence(pSales[0].qb_customer_id);
+                    if (!string.IsNullOrEmpty(customerEditSequence))
                         customerRef.AppendChild(MakeSimpleElem(xmldoc, "ListID", pSales[0].qb_customer_id));
                     else
                         customerRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", custFullName));
@@ -520,9 +516,8 @@ namespace QBSync.QuickBooks
                 DateTime.TryParse(pSales[0].transaction_date, out dteTxnDate);
                 if (dteTxnDate.Equals(DateTime.MinValue)) dteTxnDate = DateTime.Now;
                 salesReceiptMod.AppendChild(MakeSimpleElem(xmldoc, "TxnDate", dteTxnDate.ToString("yyyy-MM-dd")));
-                var strRefNumber = pSales[0].reference_number;
-                string memo = Common.Truncate(pSales[0].reference_number.ToString(), 11);
-                salesReceiptMod.AppendChild(MakeSimpleElem(xmldoc, "RefNumber", memo));
+                string refNumber = Common.Truncate(pSales[0].reference_number.ToString(), 11);
+                salesReceiptMod.AppendChild(MakeSimpleElem(xmldoc, "RefNumber", refNumber));
 
 
                 XmlElement billAddress = xmldoc.CreateElement("BillAddress");
@@ -574,7 +569,6 @@ namespace QBSync.QuickBooks
                 if (!string.IsNullOrEmpty(pSales[0].other_reference_of_detail))
                     salesReceiptMod.AppendChild(MakeSimpleElem(xmldoc, "CheckNumber", Common.Truncate(pSales[0].other_reference_of_detail, 25)));
 
-                var paymentMethod = pSales[0].payment_method;
                 var PaymentMethod = Common.GetPaymentMethod(pSales[0].payment_method);
                 if (!string.IsNullOrEmpty(PaymentMethod))
                 {
@@ -591,7 +585,7 @@ namespace QBSync.QuickBooks
                     depositToAccountRef.AppendChild(MakeSimpleElem(xmldoc, "FullName", debitSale.account_mapping));
                 }
 
-                Boolean IsCreditLinesExits = false;
+                Boolean IsCreditLinesExist = false;
                 //	* Credit rows
                 foreach (Sale objSale in pSales)
                 {
@@ -601,7 +595,6 @@ namespace QBSync.QuickBooks
                         lineAccountName = Common.Truncate(string.IsNullOrEmpty(objSale.account_name) ? "" : objSale.account_name, 31).Trim();
                         var lineDescription = string.IsNullOrEmpty(objSale.memo_of_detail) ? "" : objSale.memo_of_detail;
                         var amount = objSale.cr;
-                        double qty = objSale.cr;
                         double unitprice = 0;
                         string lineTaxCode = "";
 
@@ -609,14 +602,14 @@ namespace QBSync.QuickBooks
                         {
                             continue;
                         }
-                        IsCreditLinesExits = true;
+                        IsCreditLinesExist = true;
                         salesReceiptMod.AppendChild(AddSalesReceiptLine(xmldoc, "SalesReceiptLineMod", lineAccountName, lineDescription, unitprice, amount, false, false, lineTaxCode));
                     }
                 }
 
-                if (!IsCreditLinesExits)
+                if (!IsCreditLinesExist)
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines in Sales Receipt";
                     log.SyncDetail += Environment.NewLine + "There are no credit lines in Sales Receipt";
                     bgWorker.ReportProgress(0, "There are no credit lines in Sales Receipt");
@@ -638,7 +631,7 @@ namespace QBSync.QuickBooks
                     string statusMessage = attrCol.GetNamedItem("statusMessage").Value;
                     if (!(Convert.ToInt32(statusCode) < 0))
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         // On update, only customer, item and class references are created and
                         // retried. A missing deposit account or payment method is left as a logged
@@ -749,7 +742,7 @@ namespace QBSync.QuickBooks
                                 log.QBId = txnID;
                                 // IsEdit marks this log entry as an update, not an add.
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 IsRecordUpdated = true;
                                 return IsRecordUpdated;
                             }
@@ -768,7 +761,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail += Environment.NewLine + ex.Message;
             }
@@ -781,7 +774,7 @@ namespace QBSync.QuickBooks
         /// Quantity is written only when greater than 0. With UseQBRate true, no rate or amount is
         /// sent, so QuickBooks prices the item itself.
         /// </summary>
-        public XmlElement AddSalesReceiptLine(XmlDocument inputXMLDoc, string LineType, string ProductName, string Desc, double Quantity, double ProductAmount, bool UseQBRate, bool IsUniteRate, string TaxCode)
+        public XmlElement AddSalesReceiptLine(XmlDocument inputXMLDoc, string LineType, string ProductName, string Desc, double Quantity, double ProductAmount, bool UseQBRate, bool IsUnitRate, string TaxCode)
         {
             XmlElement salesTransLineAdd = inputXMLDoc.CreateElement(LineType);
             if (LineType == "SalesReceiptLineMod")
@@ -800,7 +793,7 @@ namespace QBSync.QuickBooks
             if (Quantity > 0) salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Quantity", Quantity.ToString("###0.00", CultureInfo.InvariantCulture)));
             if (!UseQBRate)
             {
-                if (IsUniteRate)
+                if (IsUnitRate)
                 {
                     salesTransLineAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Rate", ProductAmount.ToString("###0.00", CultureInfo.InvariantCulture)));
                 }
