@@ -113,23 +113,23 @@ namespace QBSync.QuickBooks
                     {
                         if (!string.IsNullOrEmpty(pBill.account_mapping))
                         {
-                            XmlElement expenselinrtadd = pXmlDoc.CreateElement("ExpenseLineAdd");
-                            checkAdd.AppendChild(expenselinrtadd);
+                            XmlElement expenseLineAdd = pXmlDoc.CreateElement("ExpenseLineAdd");
+                            checkAdd.AppendChild(expenseLineAdd);
 
                             XmlElement accRef = pXmlDoc.CreateElement("AccountRef");
-                            expenselinrtadd.AppendChild(accRef);
+                            expenseLineAdd.AppendChild(accRef);
                             accRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", pBill.account_mapping));
                             // The amount always has two decimals and no thousands separator. For
                             // example, 1234.5 is sent as "1234.50" and 0.5 as "0.50".
-                            expenselinrtadd.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBill.dr == null ? "" : pBill.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
+                            expenseLineAdd.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBill.dr == null ? "" : pBill.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
                             if (!string.IsNullOrEmpty(pBill.memo_of_detail))
-                                expenselinrtadd.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBill.memo_of_detail));
+                                expenseLineAdd.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBill.memo_of_detail));
 
                             string strClassName = pBill.class_name;
                             if (!string.IsNullOrEmpty(strClassName))
                             {
                                 XmlElement classRef = pXmlDoc.CreateElement("ClassRef");
-                                expenselinrtadd.AppendChild(classRef);
+                                expenseLineAdd.AppendChild(classRef);
                                 classRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", strClassName));
                             }
                         }
@@ -315,13 +315,13 @@ namespace QBSync.QuickBooks
 
                                 if (_XmlNode.SelectSingleNode("./PayeeEntityRef") != null)
                                 {
-                                    string CustomerListID = _XmlNode.SelectSingleNode("./PayeeEntityRef/ListID").InnerText;
+                                    string VendorListID = _XmlNode.SelectSingleNode("./PayeeEntityRef/ListID").InnerText;
                                     // The payee's ListID is stored only when the vendor has none
                                     // yet. An existing mapping is never overwritten here.
                                     if (string.IsNullOrEmpty(pBills[0].qb_vendor_id))
                                     {
-                                        pBills[0].qb_vendor_id = CustomerListID;
-                                        _bradavoCustom.UpdateVendorQBListID(Common.Settings.MasjidKey, pBills[0].vendor_id, CustomerListID);
+                                        pBills[0].qb_vendor_id = VendorListID;
+                                        _bradavoCustom.UpdateVendorQBListID(Common.Settings.MasjidKey, pBills[0].vendor_id, VendorListID);
                                     }
                                 }
 
@@ -451,9 +451,9 @@ namespace QBSync.QuickBooks
                 // left out and the existing payee stays.
                 if (!string.IsNullOrEmpty(strDisplayName))
                 {
-                    XmlElement staffRef = pXmlDoc.CreateElement("PayeeEntityRef");
-                    checkMod.AppendChild(staffRef);
-                    staffRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", strDisplayName));
+                    XmlElement payeeEntityRef = pXmlDoc.CreateElement("PayeeEntityRef");
+                    checkMod.AppendChild(payeeEntityRef);
+                    payeeEntityRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", strDisplayName));
                 }
 
 
@@ -473,27 +473,27 @@ namespace QBSync.QuickBooks
                     {
                         if (!string.IsNullOrEmpty(pBillLine.account_mapping))
                         {
-                            XmlElement expenselinrtmod = pXmlDoc.CreateElement("ExpenseLineMod");
-                            checkMod.AppendChild(expenselinrtmod);
+                            XmlElement expenseLineMod = pXmlDoc.CreateElement("ExpenseLineMod");
+                            checkMod.AppendChild(expenseLineMod);
 
                             // In qbXML a TxnLineID of -1 adds a new line. Lines of the existing
                             // cheque that are not listed in the modify are removed, so the sent
                             // lines replace the old ones.
-                            expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "TxnLineID", "-1"));
+                            expenseLineMod.AppendChild(MakeSimpleElem(pXmlDoc, "TxnLineID", "-1"));
 
                             XmlElement accRef = pXmlDoc.CreateElement("AccountRef");
-                            expenselinrtmod.AppendChild(accRef);
+                            expenseLineMod.AppendChild(accRef);
                             accRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", pBillLine.account_mapping));
-                            expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBillLine.dr == null ? "" : pBillLine.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
+                            expenseLineMod.AppendChild(MakeSimpleElem(pXmlDoc, "Amount", pBillLine.dr == null ? "" : pBillLine.dr.ToString("###0.00", CultureInfo.InvariantCulture)));
 
                             if (!string.IsNullOrEmpty(pBillLine.memo_of_detail))
-                                expenselinrtmod.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBillLine.memo_of_detail));
+                                expenseLineMod.AppendChild(MakeSimpleElem(pXmlDoc, "Memo", pBillLine.memo_of_detail));
 
                             string strClassName = pBillLine.class_name;
                             // ClassRef is always sent on update, even when the line has no class
                             // name.
                             XmlElement classRef = pXmlDoc.CreateElement("ClassRef");
-                            expenselinrtmod.AppendChild(classRef);
+                            expenseLineMod.AppendChild(classRef);
                             classRef.AppendChild(MakeSimpleElem(pXmlDoc, "FullName", strClassName));
                         }
                     }
@@ -503,14 +503,13 @@ namespace QBSync.QuickBooks
                 string ret = QBConnection.ProcessRequest(strXml);
                 XmlDocument pResponseXml = new XmlDocument();
                 pResponseXml.LoadXml(ret);
-                XmlNodeList checkAddRsNodeList = pResponseXml.GetElementsByTagName("CheckModRs");
+                XmlNodeList checkModRsNodeList = pResponseXml.GetElementsByTagName("CheckModRs");
                 
-                // The element names say "Add" but these hold the CheckModRs response.
-                if (checkAddRsNodeList.Count == 1)
+                if (checkModRsNodeList.Count == 1)
                 {
-                    XmlNode checkAddRsNode = checkAddRsNodeList.Item(0);
+                    XmlNode checkModRsNode = checkModRsNodeList.Item(0);
                     
-                    XmlAttributeCollection rsAttributes = checkAddRsNode.Attributes;
+                    XmlAttributeCollection rsAttributes = checkModRsNode.Attributes;
                     string retStatusCode = rsAttributes.GetNamedItem("statusCode").Value;
                     string retStatusSeverity = rsAttributes.GetNamedItem("statusSeverity").Value;
                     string retStatusMessage = rsAttributes.GetNamedItem("statusMessage").Value;
@@ -635,7 +634,7 @@ namespace QBSync.QuickBooks
                         }
                         else if (Convert.ToInt32(retStatusCode) == 0)
                         {
-                            XmlNodeList _XmlNodeList = checkAddRsNode.SelectNodes("//CheckRet");
+                            XmlNodeList _XmlNodeList = checkModRsNode.SelectNodes("//CheckRet");
                             for (int i = 0; i < _XmlNodeList.Count; i++)
                             {
                                 XmlNode _XmlNode = _XmlNodeList.Item(i);
@@ -647,11 +646,11 @@ namespace QBSync.QuickBooks
 
                                 if (_XmlNode.SelectSingleNode("./PayeeEntityRef") != null)
                                 {
-                                    string CustomerListID = _XmlNode.SelectSingleNode("./PayeeEntityRef/ListID").InnerText;
+                                    string VendorListID = _XmlNode.SelectSingleNode("./PayeeEntityRef/ListID").InnerText;
                                     if (string.IsNullOrEmpty(pBill[0].qb_vendor_id))
                                     {
-                                        pBill[0].qb_vendor_id = CustomerListID;
-                                        _bradavoCustom.UpdateVendorQBListID(Common.Settings.MasjidKey, pBill[0].vendor_id, CustomerListID);
+                                        pBill[0].qb_vendor_id = VendorListID;
+                                        _bradavoCustom.UpdateVendorQBListID(Common.Settings.MasjidKey, pBill[0].vendor_id, VendorListID);
                                     }
                                 }
 

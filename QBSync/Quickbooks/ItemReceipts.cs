@@ -46,7 +46,7 @@ namespace QBSync.QuickBooks
 
                 if (String.IsNullOrEmpty(payee_name))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Vendor Name is empty";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Name is empty";
 
@@ -80,7 +80,7 @@ namespace QBSync.QuickBooks
                 }
                 else
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines, unbalanced transaction";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "There are no credit lines, unbalanced transaction";
 
@@ -156,14 +156,14 @@ namespace QBSync.QuickBooks
                     string statusCode = outputAttrColl.GetNamedItem("statusCode").Value;
                     string statusSeverity = outputAttrColl.GetNamedItem("statusSeverity").Value;
                     string statusMsg = outputAttrColl.GetNamedItem("statusMessage").Value;
-                    // Every non-negative status code lands in this branch, including 0. So the
-                    // success branch below (== 0) is never reached, and the final else only runs
-                    // for negative codes. For a 0 status this branch sets StatusCode 500, matches
-                    // none of the 3140 cases, and the method returns false.
+                    // Every non-negative status code lands in this branch, including 0, which
+                    // goes on to the success branch below (== 0). StatusCode 500 is set first and
+                    // stays unless a retry or the success branch replaces it. The final else runs
+                    // for other positive codes; a negative code skips all handling.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
 
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMsg;
 
                         // Code 3140 is the reply to an unknown reference. The quoted name in the
@@ -368,7 +368,7 @@ namespace QBSync.QuickBooks
 
                                 log.QBId = strTxnID;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 functionReturnValue = true;
                                 return functionReturnValue;
                             }
@@ -389,7 +389,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, e.Message);
                 Common.ApplicationLog(e.Message, e.StackTrace, "System Error");
 
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = e.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + e.Message;
             }
@@ -423,7 +423,7 @@ namespace QBSync.QuickBooks
 
                 if (String.IsNullOrEmpty(editSequence))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Record not found in QuickBooks";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Record '" + pBill[0].qb_txn_id + "' not found in QuickBooks";
 
@@ -478,7 +478,7 @@ namespace QBSync.QuickBooks
                 }
                 else
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines, unbalanced transaction";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "There are no credit lines, unbalanced transaction";
 
@@ -545,11 +545,11 @@ namespace QBSync.QuickBooks
                     string statusCode = outputAttrColl.GetNamedItem("statusCode").Value;
                     string statusSeverity = outputAttrColl.GetNamedItem("statusSeverity").Value;
                     string statusMsg = outputAttrColl.GetNamedItem("statusMessage").Value;
-                    // As in the add path, every non-negative code enters this branch, so the == 0
-                    // success branch is never reached.
+                    // As in the add path, every non-negative code enters this branch, and a 0
+                    // code goes on to the success branch below.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMsg;
 
                         if (statusCode == "3140")
@@ -711,7 +711,7 @@ namespace QBSync.QuickBooks
                                 bgWorker.ReportProgress(0, "Item Receipt updated Successfully");
                                 log.QBId = strTxnID;
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 functionReturnValue = true;
                                 return functionReturnValue;
                             }
@@ -732,7 +732,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, e.Message);
                 Common.ApplicationLog(e.Message, e.StackTrace, "System Error");
 
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = e.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + e.Message;
             }

@@ -24,15 +24,15 @@ namespace QBSync.QuickBooks
                 XmlDocument inputXMLDoc = new XmlDocument();
                 inputXMLDoc.AppendChild(inputXMLDoc.CreateXmlDeclaration("1.0", null, null));
                 inputXMLDoc.AppendChild(inputXMLDoc.CreateProcessingInstruction("qbxml", "version=\"" + Common.QuickBookVersion + "\""));
-                XmlElement QBXMLMsgsRq = inputXMLDoc.CreateElement("QBXML");
-                inputXMLDoc.AppendChild(QBXMLMsgsRq);
-                XmlElement BillAddRq = inputXMLDoc.CreateElement("QBXMLMsgsRq");
-                QBXMLMsgsRq.AppendChild(BillAddRq);
-                BillAddRq.SetAttribute("onError", "stopOnError");
-                XmlElement xmlBillAddRq = inputXMLDoc.CreateElement("BillAddRq");
-                BillAddRq.AppendChild(xmlBillAddRq);
+                XmlElement qbXML = inputXMLDoc.CreateElement("QBXML");
+                inputXMLDoc.AppendChild(qbXML);
+                XmlElement qbXMLMsgsRq = inputXMLDoc.CreateElement("QBXMLMsgsRq");
+                qbXML.AppendChild(qbXMLMsgsRq);
+                qbXMLMsgsRq.SetAttribute("onError", "stopOnError");
+                XmlElement BillAddRq = inputXMLDoc.CreateElement("BillAddRq");
+                qbXMLMsgsRq.AppendChild(BillAddRq);
                 XmlElement BillAdd = inputXMLDoc.CreateElement("BillAdd");
-                xmlBillAddRq.AppendChild(BillAdd);
+                BillAddRq.AppendChild(BillAdd);
 
                 string vendorName = pBills[0].display_as;
                 // The vendor name is trimmed and then cut to 41 characters. If display_as is null,
@@ -40,7 +40,7 @@ namespace QBSync.QuickBooks
                 vendorName = Common.Truncate(vendorName.Trim(), 41);
                 if (string.IsNullOrEmpty(vendorName))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Vendor Name is empty";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Vendor Name is empty"; ;
                     bgWorker.ReportProgress(0, "Vendor Name is empty");
@@ -49,7 +49,6 @@ namespace QBSync.QuickBooks
                 XmlElement VendorRef = inputXMLDoc.CreateElement("VendorRef");
                 BillAdd.AppendChild(VendorRef);
                 VendorRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", vendorName));
-                var RefNumber = pBills[0].reference_number;
                 // Cut to 11 characters. A null reference_number throws here and is logged as
                 // status 600.
                 string refNumber = Common.Truncate(pBills[0].reference_number.ToString(), 11);
@@ -65,7 +64,7 @@ namespace QBSync.QuickBooks
                 }
                 else
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines, unbalanced transaction";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "There are no credit lines, unbalanced transaction"; ;
                     bgWorker.ReportProgress(0, "There are no credit lines, unbalanced transaction");
@@ -131,7 +130,7 @@ namespace QBSync.QuickBooks
                     // success branch replaces it with 100.
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
                         // Status 3140 means the request named a vendor, account or class that does
                         // not exist yet. Each sub-branch creates the missing item and then calls
@@ -311,7 +310,7 @@ namespace QBSync.QuickBooks
                                 }
                                 log.QBId = txnId;
                                 log.IsEdit = false;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 flgRet = true;
                                 return flgRet;
                             }
@@ -332,7 +331,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + ex.Message;
             }
@@ -355,7 +354,7 @@ namespace QBSync.QuickBooks
                 string editSequence = GetBillEditSequence(pBill[0].qb_txn_id);
                 if (string.IsNullOrEmpty(editSequence))
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "Record not found in QuickBooks";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "Record '" + pBill[0].qb_txn_id + "' not found in QuickBooks";
                     bgWorker.ReportProgress(0, "Record not found in QuickBooks");
@@ -365,17 +364,17 @@ namespace QBSync.QuickBooks
                 XmlDocument inputXMLDoc = new XmlDocument();
                 inputXMLDoc.AppendChild(inputXMLDoc.CreateXmlDeclaration("1.0", null, null));
                 inputXMLDoc.AppendChild(inputXMLDoc.CreateProcessingInstruction("qbxml", "version=\"" + Common.QuickBookVersion + "\""));
-                XmlElement QBXMLMsgsRq = inputXMLDoc.CreateElement("QBXML");
-                inputXMLDoc.AppendChild(QBXMLMsgsRq);
-                XmlElement BillAddRq = inputXMLDoc.CreateElement("QBXMLMsgsRq");
-                QBXMLMsgsRq.AppendChild(BillAddRq);
-                BillAddRq.SetAttribute("onError", "stopOnError");
-                XmlElement xmlBillAddRq = inputXMLDoc.CreateElement("BillModRq");
-                BillAddRq.AppendChild(xmlBillAddRq);
-                XmlElement BillAdd = inputXMLDoc.CreateElement("BillMod");
-                xmlBillAddRq.AppendChild(BillAdd);
-                BillAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnID", pBill[0].qb_txn_id));
-                BillAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "EditSequence", editSequence));
+                XmlElement qbXML = inputXMLDoc.CreateElement("QBXML");
+                inputXMLDoc.AppendChild(qbXML);
+                XmlElement qbXMLMsgsRq = inputXMLDoc.CreateElement("QBXMLMsgsRq");
+                qbXML.AppendChild(qbXMLMsgsRq);
+                qbXMLMsgsRq.SetAttribute("onError", "stopOnError");
+                XmlElement BillModRq = inputXMLDoc.CreateElement("BillModRq");
+                qbXMLMsgsRq.AppendChild(BillModRq);
+                XmlElement BillMod = inputXMLDoc.CreateElement("BillMod");
+                BillModRq.AppendChild(BillMod);
+                BillMod.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnID", pBill[0].qb_txn_id));
+                BillMod.AppendChild(MakeSimpleElem(inputXMLDoc, "EditSequence", editSequence));
 
                 string vendorName = pBill[0].display_as;
                 vendorName = Common.Truncate(vendorName.Trim(), 41);
@@ -384,32 +383,31 @@ namespace QBSync.QuickBooks
                 if (!string.IsNullOrEmpty(vendorName))
                 {
                     XmlElement VendorRef = inputXMLDoc.CreateElement("VendorRef");
-                    BillAdd.AppendChild(VendorRef);
+                    BillMod.AppendChild(VendorRef);
                     VendorRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", vendorName));
                 }
 
-                var RefNumber = pBill[0].reference_number;
                 string refNumber = Common.Truncate(pBill[0].reference_number.ToString(), 11);
                 var credit = pBill.FirstOrDefault(a => a.cr > 0.0);
                 if (credit != null)
                 {
                     XmlElement APAccountRef = inputXMLDoc.CreateElement("APAccountRef");
-                    BillAdd.AppendChild(APAccountRef);
+                    BillMod.AppendChild(APAccountRef);
                     APAccountRef.AppendChild(MakeSimpleElem(inputXMLDoc, "FullName", credit.account_mapping));
                 }
                 else
                 {
-                    log.StatusCode = 500;
+                    log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                     log.StatusDesc = "There are no credit lines, unbalanced transaction";
                     log.SyncDetail = log.SyncDetail + Environment.NewLine + "There are no credit lines, unbalanced transaction"; ;
                     bgWorker.ReportProgress(0, "There are no credit lines, unbalanced transaction");
                     return flgRet;
                 }
                 DateTime date = Convert.ToDateTime(pBill[0].transaction_date == null ? DateTime.Now.ToString() : pBill[0].transaction_date);
-                BillAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnDate", date.ToString("yyyy-MM-dd")));
-                BillAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "RefNumber", refNumber));
+                BillMod.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnDate", date.ToString("yyyy-MM-dd")));
+                BillMod.AppendChild(MakeSimpleElem(inputXMLDoc, "RefNumber", refNumber));
                 if (!string.IsNullOrEmpty(pBill[0].memo_of_detail))
-                    BillAdd.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", Common.Truncate(pBill[0].memo_of_detail, 25)));
+                    BillMod.AppendChild(MakeSimpleElem(inputXMLDoc, "Memo", Common.Truncate(pBill[0].memo_of_detail, 25)));
 
                 //for Lines
                 foreach (var item in pBill)
@@ -419,7 +417,7 @@ namespace QBSync.QuickBooks
                         if (!string.IsNullOrEmpty(item.account_mapping))
                         {
                             XmlElement ExpenseLineMod = inputXMLDoc.CreateElement("ExpenseLineMod");
-                            BillAdd.AppendChild(ExpenseLineMod);
+                            BillMod.AppendChild(ExpenseLineMod);
                             // TxnLineID -1 makes each of these a new expense line on the modified
                             // bill, not a change to an existing line.
                             ExpenseLineMod.AppendChild(MakeSimpleElem(inputXMLDoc, "TxnLineID", "-1"));
@@ -444,17 +442,17 @@ namespace QBSync.QuickBooks
                 string output = QBSync.QuickBooks.QBConnection.ProcessRequest(strInput);
                 XmlDocument outputXMLDoc = new XmlDocument();
                 outputXMLDoc.LoadXml(output);
-                XmlNodeList BillAddRsNodeList = outputXMLDoc.GetElementsByTagName("BillModRs");
-                if (BillAddRsNodeList.Count == 1)
+                XmlNodeList BillModRsNodeList = outputXMLDoc.GetElementsByTagName("BillModRs");
+                if (BillModRsNodeList.Count == 1)
                 {
-                    XmlNode responseNode = BillAddRsNodeList.Item(0);
+                    XmlNode responseNode = BillModRsNodeList.Item(0);
                     XmlAttributeCollection rsAttributes = responseNode.Attributes;
                     string statusCode = rsAttributes.GetNamedItem("statusCode").Value;
                     string statusSeverity = rsAttributes.GetNamedItem("statusSeverity").Value;
                     string statusMessage = rsAttributes.GetNamedItem("statusMessage").Value;
                     if (Convert.ToInt32(statusCode) >= 0)
                     {
-                        log.StatusCode = 500;
+                        log.StatusCode = (int)MdlTransactionLog.StatusCodes.Failed;
                         log.StatusDesc = statusMessage;
 
                         if (statusCode == "3140")
@@ -594,7 +592,7 @@ namespace QBSync.QuickBooks
                                 bgWorker.ReportProgress(0, "Bill updated Successfully");
                                 log.QBId = txnId;
                                 log.IsEdit = true;
-                                log.StatusCode = 100;
+                                log.StatusCode = (int)MdlTransactionLog.StatusCodes.Success;
                                 flgRet = true;
                                 return flgRet;
                             }
@@ -615,7 +613,7 @@ namespace QBSync.QuickBooks
                 bgWorker.ReportProgress(0, "Error:");
                 bgWorker.ReportProgress(0, ex.Message);
                 Common.ApplicationLog(ex.Message, ex.StackTrace, "System Error");
-                log.StatusCode = 600;
+                log.StatusCode = (int)MdlTransactionLog.StatusCodes.UnkownFailed;
                 log.StatusDesc = ex.Message;
                 log.SyncDetail = log.SyncDetail + Environment.NewLine + ex.Message;
             }
@@ -634,13 +632,13 @@ namespace QBSync.QuickBooks
                 XmlDocument doc = new XmlDocument();
                 doc.AppendChild(doc.CreateXmlDeclaration("1.0", Common.XMLEncoding, null));
                 doc.AppendChild(doc.CreateProcessingInstruction("qbxml", "version=\"" + Common.QuickBookVersion + "\""));
-                XmlElement QBXMLMsgsRq = doc.CreateElement("QBXML");
-                doc.AppendChild(QBXMLMsgsRq);
-                XmlElement BillQuery = doc.CreateElement("QBXMLMsgsRq");
-                QBXMLMsgsRq.AppendChild(BillQuery);
-                BillQuery.SetAttribute("onError", "stopOnError");
+                XmlElement qbXML = doc.CreateElement("QBXML");
+                doc.AppendChild(qbXML);
+                XmlElement qbXMLMsgsRq = doc.CreateElement("QBXMLMsgsRq");
+                qbXML.AppendChild(qbXMLMsgsRq);
+                qbXMLMsgsRq.SetAttribute("onError", "stopOnError");
                 XmlElement BillQueryRq = doc.CreateElement("BillQueryRq");
-                BillQuery.AppendChild(BillQueryRq);
+                qbXMLMsgsRq.AppendChild(BillQueryRq);
                 BillQueryRq.AppendChild(MakeSimpleElem(doc, "TxnID", TxnID));
                 // IncludeRetElement limits the response to the listed fields, which keeps the
                 // query small.
