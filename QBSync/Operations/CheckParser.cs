@@ -43,7 +43,7 @@ public class CheckParser : QuickbooksParser<CheckSyncOperation.CheckModel>
         var accountRefElement = ret.Element("AccountRef");
         var payeeEntityRefElement = ret.Element("PayeeEntityRef");
 
-        var check = new CheckSyncOperation.CheckModel()
+        return new CheckSyncOperation.CheckModel()
         {
             Check = new Check()
             {
@@ -72,8 +72,5 @@ public class CheckParser : QuickbooksParser<CheckSyncOperation.CheckModel>
                 Amount = (decimal?)txn.Element("Amount"),
             }).ToList()
         };
-
-
-        return check;
     }
 }

@@ -14,10 +14,10 @@ namespace QBSync.Operations
         {
             // build request
             var requestId = 0;
-            var requests = entities.Select(Customer => new XElement("ListDelRq",
+            var requests = entities.Select(customer => new XElement("ListDelRq",
                     new XAttribute("requestID", ++requestId),
                     new XElement("ListDelType", "Customer"),
-                    new XElement("ListID", Customer.ListID)
+                    new XElement("ListID", customer.ListID)
             ));
 
             return _quickbooksContext.BuildRequest(requests);

@@ -23,7 +23,7 @@ namespace QBSync.Operations
 					customer.FirstName != null ? new XElement("FirstName", customer.FirstName) : null,
 					customer.LastName != null ? new XElement("LastName", customer.LastName) : null
 				),
-				_parser.GetIncludeRetElements().Select(el => el)
+				_parser.GetIncludeRetElements()
 			));
 
 			return _quickbooksContext.BuildRequest(requests);

@@ -1,7 +1,6 @@
 using QBSync.Interfaces;
 using QBSync.Models;
 using QBSync.Modules.Api;
-using QBSync.Operations;
 using QBSync.Quickbooks;
 
 using QuickbooksLib;

@@ -74,7 +74,7 @@ public class InvoiceParser : QuickbooksParser<InvoiceModel>
                 })
                 .Select(a =>
                 {
-                    var detail = new InvoiceLineDetail
+                    return new InvoiceLineDetail
                     {
                         IDKEY = txnId,
                         TxnLineID = (string)a.line.Element("TxnLineID"),
@@ -86,8 +86,6 @@ public class InvoiceParser : QuickbooksParser<InvoiceModel>
                         Rate = (decimal?)a.line.Element("Rate"),
                         Amount = (decimal?)a.line.Element("Amount"),
                     };
-
-                    return detail;
                 })
                 .ToList(),
 

@@ -1,6 +1,5 @@
 using QBSync.Interfaces;
 using QBSync.Modules.Api;
-using QBSync.Operations;
 using QBSync.Quickbooks;
 
 using QuickbooksLib;

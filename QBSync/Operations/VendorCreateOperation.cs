@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using QBSync.DAL;
 using QBSync.Interfaces;
 using QBSync.Models;
-using QBSync.Operations;
 using QBSync.Quickbooks;
 using QuickbooksLib;
 using System.Data;
@@ -104,14 +103,13 @@ namespace QBSync.Operations
 				{
 					// Three data-ext entries per vendor; a batch of 10 vendors gives 30 requests
 					// in one call. Their results are not checked.
-					var dataExts = new List<(string ListId, string DataExtName, string DataExtValue)>
+					return new List<(string ListId, string DataExtName, string DataExtValue)>
 					{
 						(i.Result.Data.ListID, "Entry Method", i.Vendor.CustomField4),
 						(i.Result.Data.ListID, "New from Database", i.Vendor.CustomField5),
 						(i.Result.Data.ListID, "PersonId", i.Vendor.CustomField6),
 
 					};
-					return dataExts;
 				})
 				.Select(i => new DataExtModel
 				{

@@ -64,7 +64,7 @@ namespace QBSync.Operations
                             ? new XElement("IsVendorEligibleFor1099", vendor.IsVendorEligibleFor1099)
                             : null
                         ),
-                    _parser.GetIncludeRetElements().Select(el => el)
+                    _parser.GetIncludeRetElements()
                 ));
 
             return _quickbooksContext.BuildRequest(xRequests, false);

@@ -17,7 +17,7 @@ public class VendorCreditParser : QuickbooksParser<VendorCreditSyncOperation.Ven
     {
         var txnId = (string)ret.Element("TxnID");
         // VendorRef may be absent; the null-conditional reads then leave both vendor fields null.
-        var vendor = ret.Element("VendorRef");
+        var vendorRef = ret.Element("VendorRef");
 
         return new VendorCreditSyncOperation.VendorCreditModel()
         {
@@ -31,8 +31,8 @@ public class VendorCreditParser : QuickbooksParser<VendorCreditSyncOperation.Ven
                 TxnNumber = (int?)ret.Element("TxnNumber"),
                 RefNumber = (string)ret.Element("RefNumber"),
                 Memo = (string)ret.Element("Memo"),
-                VendorRef_ListID = (string)vendor?.Element("ListID"),
-                VendorRef_FullName = (string)vendor?.Element("FullName")
+                VendorRef_ListID = (string)vendorRef?.Element("ListID"),
+                VendorRef_FullName = (string)vendorRef?.Element("FullName")
             },
             LinkedTxnDetails = ret.Descendants("LinkedTxn").Select(txn =>
             new LinkedTxnDetail

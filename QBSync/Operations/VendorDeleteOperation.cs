@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using QBSync.DAL;
 using QBSync.Interfaces;
 using QBSync.Models;
-using QBSync.Operations;
 using QBSync.Quickbooks;
 using QuickbooksLib;
 using System.Data;

@@ -50,7 +50,7 @@ namespace QBSync.Operations
 
         protected override string Prefix => "List";
 
-        protected override QuickbooksRequestType RequestType => QuickbooksRequestType.Delete;
+        protected override QuickbooksRequestType RequestType => QuickbooksRequestType.Del;
     }
 
     /// <summary>

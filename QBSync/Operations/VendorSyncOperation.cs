@@ -2,7 +2,6 @@ using RepoDb;
 using QBSync.DAL;
 using QBSync.Interfaces;
 using QBSync.Models;
-using QBSync.Operations;
 using QBSync.Quickbooks;
 using QBSync.Modules.Api;
 using QuickbooksLib;

@@ -43,10 +43,10 @@ namespace QBSync.Operations
 
             var parser = new VendorParser();
 
-            var fetchVendors = await Task.Run(() => new VendorUpdateRequest(QuickbooksContext, parser).GetResults(batch));
+            var responses = await Task.Run(() => new VendorUpdateRequest(QuickbooksContext, parser).GetResults(batch));
             // Zip pairs by position, so this relies on responses arriving in the same order as the
             // batch; only status code 0 results go on to custom fields and saving.
-            var results = batch.Zip(fetchVendors, (vendor, result) => new VendorResult()
+            var results = batch.Zip(responses, (vendor, result) => new VendorResult()
             {
                 Vendor = vendor,
                 Result = result

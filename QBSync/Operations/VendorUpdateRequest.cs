@@ -1,7 +1,6 @@
 using QBSync.Models;
 using System.Xml.Linq;
 using QuickbooksLib;
-using QBSync.Operations;
 
 namespace QBSync.Operations
 {
@@ -41,12 +40,12 @@ namespace QBSync.Operations
                 VendorHelper.GetVendorTypeRef(vendor),
                 vendor.IsVendorEligibleFor1099.HasValue ? new XElement("IsVendorEligibleFor1099", vendor.IsVendorEligibleFor1099) : null
                 ),
-                _parser.GetIncludeRetElements().Select(el => el)
+                _parser.GetIncludeRetElements()
                 ));
             // The false flag differs from the entity query, which passes true to the same builder.
             return QuickbooksExtensions.BuildRequest(_quickbooksContext, vendorMods, false);
         }
         protected override string Prefix => nameof(Vendor);
-        protected override QuickbooksRequestType RequestType => QuickbooksRequestType.Update;
+        protected override QuickbooksRequestType RequestType => QuickbooksRequestType.Mod;
     }
 }

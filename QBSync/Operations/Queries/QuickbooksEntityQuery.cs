@@ -26,7 +26,7 @@ namespace QBSync.Operations.Queries
 
             // Single throws unless the response holds exactly one query result block; the status
             // code is read but not checked here.
-            var responses = XDocument.Parse(_quickbooksContext.HandleRequest(_quickbooksContext.BuildRequest(request, true))).Descendants(entityType + "QueryRs").Select(res =>
+            var response = XDocument.Parse(_quickbooksContext.HandleRequest(_quickbooksContext.BuildRequest(request, true))).Descendants(entityType + "QueryRs").Select(res =>
                 new QuickbooksResponse<IEnumerable<QuickbooksEntity>>
                 {
                     StatusCode = (int)res.Attribute("statusCode"),
@@ -40,7 +40,7 @@ namespace QBSync.Operations.Queries
                 }).Single();
 
             // An ID that is not found is simply absent from this list.
-            return responses.Data;
+            return response.Data;
         }
     }
     public class QuickbooksEntity
