@@ -40,17 +40,17 @@ public class QBSyncRepository : IQBSyncRepository
         {
             if (string.IsNullOrEmpty(_connectionString))
             {
-                var connection = await _connectionProvider.Load().ConfigureAwait(false);
+                var settings = await _connectionProvider.Load().ConfigureAwait(false);
 
                 // Only SQL Server is accepted. With a Sqlite setting nothing is cached, so every
                 // call reloads the settings and throws again.
-                if (connection.Provider != DatabaseProvider.SqlServer)
+                if (settings.Provider != DatabaseProvider.SqlServer)
                     throw new InvalidOperationException(
                         "This operation reads its work queue from a SQL Server database, and this installation is " +
                         "using a local file. Point Database Settings at a SQL Server to use it, or remove this job " +
                         "from the schedule.");
 
-                _connectionString = connection.ConnectionString;
+                _connectionString = settings.ConnectionString;
             }
         }
         finally
