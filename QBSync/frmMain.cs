@@ -223,8 +223,8 @@ namespace QBSync
                 QBSync.QuickBooks.QBConnection.StartQBSession(((Common.Settings.IsQuickBooksFileNull() ? "" : Common.Settings.QuickBooksFile).Trim()));
 
                 // The QuickBooks session is opened before anything else, and every section below
-                // posts through it. It is closed at the end of a full run, in the catch block, and
-                // in the finally block on an early return (no key, or a cancel).
+                // posts through it. It is closed in the finally block, after a full run, an error or
+                // an early return (no key, or a cancel).
                 bgWorker.ReportProgress(0, "*****************  Syncing Start @ " + System.DateTime.Now.ToString() + "  *****************");
 
                 // Without the key no web service call can be made, so the run is cancelled before
@@ -1157,20 +1157,12 @@ namespace QBSync
                     }
                     bgWorker.ReportProgress(0, "*************************************************************************");
                 }
-
-                // The session is closed after every selected section has run without an
-                // exception; the finally block below closes it on an early return.
-                QBSync.QuickBooks.QBConnection.EndQBSession();
-
             }
             catch (Exception ex)
             {
-                //end session
-                QBSync.QuickBooks.QBConnection.EndQBSession();
-                // After an error the session is closed and the run reports that nothing was
-                // synced. The timer is stopped and restarted only when the user's timer toggle is
-                // on, so the countdown starts afresh. The timer belongs to the UI thread, so both
-                // run there.
+                // After an error the run reports that nothing was synced. The timer is stopped and
+                // restarted only when the user's timer toggle is on, so the countdown starts afresh.
+                // The timer belongs to the UI thread, so both run there.
                 this.Invoke(new Action(timer.Stop));
                 blnIsThereRecord = false;
 
@@ -1182,6 +1174,7 @@ namespace QBSync
             }
             finally
             {
+                //end session
                 QBSync.QuickBooks.QBConnection.EndQBSession();
             }
 
